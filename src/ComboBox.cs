@@ -283,7 +283,7 @@ namespace torneTec.XDeskFrame.Component
         // type and command id, so the wrapper can survive the native control being rebuilt.
         if ((null == m_toolbarCombo) || (0 == m_toolbarCombo.IsValid))
         {
-          m_toolbarCombo = (IXFToolbarComboBox)Frame.MainWindow.Toolbars.FindControl(EXFToolbarControlType.XFTBCT_COMBOBOX, CommandID, 0);
+          m_toolbarCombo = (IXFToolbarComboBox)Frame.MainWindow.Toolbars.FindControl(EXFToolbarControlType.xftbctComboBox, CommandID, 0);
         }
         // Even after the lookup the combo may still be missing or invalid; then false is returned
         // and GetCombo throws.

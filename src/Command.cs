@@ -6,6 +6,11 @@ namespace torneTec.XDeskFrame.Component
     class Command:IconHolder, IFrameCommand
 	{
         private IXFCommand m_command;
+
+        internal Command(IXFCommand command) : base()
+        {
+            m_command = command;
+        }
         #region Implementation of IFrameCommand
 
         public virtual int CommandID

@@ -634,7 +634,7 @@ namespace torneTec.XDeskFrame.Component
         
         private void AddDocumentTypes()
         {
-            IFileManagerNet fileManager = Frame.FileManager;
+            torneTec.XDeskFrameLib2.IFileManager fileManager = Frame.FileManager;
             System.Guid iid = typeof(torneTec.XDeskFrameLib2.IManagedFileType).GUID;
             foreach (DocumentType dt in m_documentTypesCreated)
             {

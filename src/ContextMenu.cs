@@ -95,7 +95,7 @@ namespace torneTec.XDeskFrame.Component
         {
             unsafe
             {
-                ShowMenu((long)windowHandle, xPos, yPos);
+                ShowMenu((HWND__*)(long)windowHandle, xPos, yPos);
             }
         }
 

@@ -2,6 +2,7 @@ using torneTec.Common.FrameComponent;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -84,22 +85,22 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         internal unsafe void OnDocumentWindowActivated(HWND__* hWnd, int iDocumentID)
         {
-            bool isConnected = this.Frame.IsConnected;
+            bool isConnected = Frame.IsConnected;
             if (isConnected)
             {
-                this.Frame.FileManager.SetActiveFileID(this.m_cookie, iDocumentID);
-                this.Frame.MainWindow.OnActivateView((int)hWnd);
+                Frame.FileManager.SetActiveFileID(this.m_cookie, iDocumentID);
+                Frame.MainWindow.OnActivateView((int)hWnd);
             }
         }
 
         internal void OnDocumentWindowDeactivated()
         {
-            bool isConnected = this.Frame.IsConnected;
+            bool isConnected = Frame.IsConnected;
             if (isConnected)
             {
                 // uint.MaxValue with document 0 replaces this type's cookie, so the host no longer
                 // sees any file of this type as active.
-                this.Frame.FileManager.SetActiveFileID(uint.MaxValue, 0);
+                Frame.FileManager.SetActiveFileID(uint.MaxValue, 0);
             }
         }
 
@@ -162,16 +163,17 @@ namespace torneTec.XDeskFrame.Component
             return pDocTemplate;
         }
 
-        private unsafe void ExecuteWindowCommand(int iDocumentId, torneTec.Common.FrameComponent.IFrameCommand command)
+        /// <summary>
+        /// Returns whether the window handled the command.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        private unsafe bool ExecuteWindowCommand(int iDocumentId, torneTec.Common.FrameComponent.IFrameCommand command)
         {
             // GetDocumentForID throws for an unknown ID. A document without a window site is
             // skipped silently.
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(iDocumentId));
             bool flag = null != documentWindowSite;
-            if (flag)
-            {
-                documentWindowSite.Execute(command);
-            }
+            return flag && documentWindowSite.Execute(command);
         }
 
         /// <summary>
@@ -202,6 +204,34 @@ namespace torneTec.XDeskFrame.Component
         }
 
         /// <summary>
+        /// The documents of this type, newest first; none before EnsureCanAdd.
+        /// </summary>
+        private unsafe DsCComponentDocument* FindDocumentForID(int iDocumentId)
+        {
+            DsCComponentDocument* ptr = null != this.m_pDocTemplate ? this.m_pDocTemplate->m_pFirstDocument : null;
+            while (ptr != null && ptr->m_id != iDocumentId)
+            {
+                ptr = ptr->m_pNext;
+            }
+            return ptr;
+        }
+
+        /// <summary>
+        /// The open document with this file, compared as full paths without regard to case; null
+        /// when the file is not open in this type.
+        /// </summary>
+        private unsafe DsCComponentDocument* GetOpenDocument(string fileName)
+        {
+            string path = Path.GetFullPath(fileName);
+            DsCComponentDocument* ptr = null != this.m_pDocTemplate ? this.m_pDocTemplate->m_pFirstDocument : null;
+            while (ptr != null && !string.Equals(path, new string(ptr->m_pszPathName), StringComparison.OrdinalIgnoreCase))
+            {
+                ptr = ptr->m_pNext;
+            }
+            return ptr;
+        }
+
+        /// <summary>
         /// Order matters. The template must exist before any window is built, so that a missing
         /// template does not leave an orphan window. Settings are copied onto the site before the
         /// document is registered with the template.
@@ -217,12 +247,12 @@ namespace torneTec.XDeskFrame.Component
             }
             // Only WinForms Controls and WPF UIElements can be hosted. Any other object is
             // rejected before a site is built around it.
-            bool flag2 = null == obj as Control && null == (obj as System.Windows.UIElement);
+            bool flag2 = null == obj as Control && !IsWpfElement(obj);
             if (flag2)
             {
                 throw new NotSupportedException("Window type not supported.");
             }
-            IDocumentWindow documentWindow = (IDocumentWindow)obj;
+            IDocumentWindow documentWindow = (obj as IDocumentWindow);
             bool flag3 = null == documentWindow;
             if (flag3)
             {
@@ -256,6 +286,29 @@ namespace torneTec.XDeskFrame.Component
                 }
             }
             return documentWindowSite;
+        }
+
+        /// <summary>
+        /// The WPF check sits in a method of its own, so the Windows Forms path never loads WPF.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [return: MarshalAs(UnmanagedType.U1)]
+        private static bool IsWpfElement(object obj)
+        {
+            return null != (obj as System.Windows.UIElement);
+        }
+
+        /// <summary>
+        /// Drops the images and the native template; the sites of its open documents are detached.
+        /// </summary>
+        private unsafe void ReleaseResources()
+        {
+            this.ClearIcons();
+            if (null != this.m_pDocTemplate)
+            {
+                NativeMethods.ReleaseDocTemplate(this.m_pDocTemplate);
+                this.m_pDocTemplate = null;
+            }
         }
 
         private void ThrowSaveException()
@@ -393,57 +446,75 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.SaveDocument(int lDocumentID)
         {
-            torneTec.Common.FrameComponent.IFrameCommand documentSave = this.Frame.PredefinedCommands.DocumentSave;
-            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
-            {
-                documentWindowSite.Execute(documentSave);
-            }
+            this.SaveDocument_(lDocumentID);
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.CloseDocument(int lDocumentID)
         {
-            torneTec.Common.FrameComponent.IFrameCommand documentClose = this.Frame.PredefinedCommands.DocumentClose;
-            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
-            {
-                documentWindowSite.Execute(documentClose);
-            }
+            this.CloseDocument_(lDocumentID);
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.SaveDocumentAs(int lDocumentID)
         {
-            torneTec.Common.FrameComponent.IFrameCommand documentSaveAs = this.Frame.PredefinedCommands.DocumentSaveAs;
-            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
-            {
-                documentWindowSite.Execute(documentSaveAs);
-            }
+            this.SaveDocumentAs_(lDocumentID);
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.PrintDocument(int lDocumentID)
         {
-            torneTec.Common.FrameComponent.IFrameCommand documentPrint = this.Frame.PredefinedCommands.DocumentPrint;
-            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
-            {
-                documentWindowSite.Execute(documentPrint);
-            }
+            this.PrintDocument_(lDocumentID);
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.PrintPreviewDocument(int lDocumentID)
         {
-            torneTec.Common.FrameComponent.IFrameCommand documentPrintPreview = this.Frame.PredefinedCommands.DocumentPrintPreview;
-            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
+            this.PrintPreviewDocument_(lDocumentID);
+        }
+
+        /// <summary>
+        /// A save that no binding or HandleCommand of the window takes leaves the document unsaved,
+        /// which the host learns as E_FAIL.
+        /// </summary>
+        private void SaveDocument_(int iDocumentId)
+        {
+            if (!this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentSave))
             {
-                documentWindowSite.Execute(documentPrintPreview);
+                this.ThrowSaveException();
             }
+        }
+
+        /// <summary>
+        /// As with the native close, the DocumentClose command runs only when the site allows
+        /// closing.
+        /// </summary>
+        private unsafe void CloseDocument_(int lDocumentID)
+        {
+            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
+            if (null != documentWindowSite && documentWindowSite.CanBeClosed())
+            {
+                documentWindowSite.Execute(Frame.PredefinedCommands.DocumentClose);
+            }
+        }
+
+        private void SaveDocumentAs_(int iDocumentId)
+        {
+            if (!this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentSaveAs))
+            {
+                this.ThrowSaveException();
+            }
+        }
+
+        private void PrintDocument_(int iDocumentId)
+        {
+            this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentPrint);
+        }
+
+        private void PrintPreviewDocument_(int iDocumentId)
+        {
+            this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentPrintPreview);
+        }
+
+        private unsafe int IsDocumentModified_(int iDocumentId)
+        {
+            return this.GetDocumentForID(iDocumentId)->m_bModified;
         }
 
         // Constructor
@@ -452,7 +523,7 @@ namespace torneTec.XDeskFrame.Component
             // Frame.GetCommand runs before the range check, so an out-of-range ID still reaches it
             // before the ArgumentException is thrown.
             this.m_documentTypeId = documentTypeId;
-            this.m_newCommand = this.Frame.GetCommand(documentTypeId);
+            this.m_newCommand = Frame.GetCommand(documentTypeId);
             // 103 = 64 + 32 + 4 + 2 + 1, so a new type can be closed, opened, saved, created and
             // save-as'd (bit 128 is clear), and cannot be printed (bit 16 is clear). Bit 1 is set
             // but has no property here.
@@ -677,6 +748,48 @@ namespace torneTec.XDeskFrame.Component
         public virtual string ShowSaveDialog(string initialFileName)
         {
             return this.ShowSaveDialog(initialFileName, null);
+        }
+
+        /// <summary>
+        /// CanOpen decides first: a type that cannot open the file returns null, and a file this
+        /// type already has open returns its window. Otherwise OpeningDocumentFile lets handlers
+        /// adjust the settings before the document is created.
+        /// </summary>
+        private unsafe object OpenDocument(string fileName, [MarshalAs(UnmanagedType.U1)] bool addToMru, DocumentWindowSettings settings)
+        {
+            if (FileOpenConfidence.None == this.CanOpen(fileName))
+            {
+                return null;
+            }
+            DsCComponentDocument* ptr = this.GetOpenDocument(fileName);
+            if (ptr != null)
+            {
+                return NativeMethods.GetDocumentWindowSite(ptr).GetWindow();
+            }
+            settings = settings ?? new DocumentWindowSettings();
+            this.raise_OpeningDocumentFile(this, new OpeningDocumentFileEventArgs(fileName, settings));
+            fixed (char* pszFileName = fileName)
+            {
+                return this.CreateDocument(pszFileName, addToMru, settings)?.GetWindow();
+            }
+        }
+
+        /// <summary>
+        /// Offers the type's filter (the description with the extensions as pattern, or a filter
+        /// that already carries its "|" pattern) and its first extension as default. Returns the
+        /// chosen file name, or null when the user cancels.
+        /// </summary>
+        private string ShowSaveDialog(string initialFileName, IWin32Window owner)
+        {
+            string[] fileExtensions = this.m_fileExtensions ?? new string[0];
+            using (SaveFileDialog dialog = new SaveFileDialog())
+            {
+                string filter = this.m_fileFilter ?? "";
+                dialog.Filter = filter.Contains("|") ? filter : filter + "|*" + string.Join(";*", fileExtensions);
+                dialog.DefaultExt = fileExtensions.Length > 0 ? fileExtensions[0].TrimStart('.') : "";
+                dialog.FileName = initialFileName;
+                return DialogResult.OK == dialog.ShowDialog(owner) ? dialog.FileName : null;
+            }
         }
 
         public virtual Type DocumentWindowType

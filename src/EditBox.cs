@@ -47,7 +47,7 @@ internal class EditBox : ToolbarControl, IEditBox
             IXFToolbarEdit? edit = m_toolbarEdit;
             if (edit == null || 0 == edit.IsValid)
             {
-                m_toolbarEdit = (IXFToolbarEdit)Frame.MainWindow.Toolbars.FindControl(EXFToolbarControlType.EXFToolbarControlEdit, CommandID, 0);
+                m_toolbarEdit = (IXFToolbarEdit)Frame.MainWindow.Toolbars.FindControl(EXFToolbarControlType.xftbctEdit, CommandID, 0);
             }
 
             edit = m_toolbarEdit;

@@ -1164,6 +1164,22 @@ namespace torneTec.XDeskFrame.Component
             return viewSets;
         }// GetViewSets()
 
+        /// <summary>
+        /// Returns the one facade of a platform view set, creating and caching it on first use; a
+        /// null view set gets a detached facade that is not cached.
+        /// </summary>
+        private ViewSet GetFacade(IXFViewSet viewSet)
+        {
+            ViewSet facade = m_facades.Find(new ViewSet.IsFacadePredicate(viewSet).IsMatch);
+            if (null == facade)
+            {
+                facade = new ViewSet(viewSet);
+                if (null != viewSet)
+                    m_facades.Add(facade);
+            }
+            return facade;
+        }// GetFacade()
+
         private List<ViewSet> m_facades;
 
     }// class ViewSets

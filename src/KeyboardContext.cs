@@ -55,6 +55,11 @@ namespace torneTec.XDeskFrame.Component
         private Keyboard.IKeyboardContext m_parent;
 		private string m_contextId;
 
+        private void GetParent_(out Keyboard.IKeyboardContext parent)
+        {
+            parent = m_parent;
+        }
+
         private Keyboard.IKeyboardContext GetGlobalContext()
         {
             return (Keyboard.IKeyboardContext)Frame.KeyboardManager;

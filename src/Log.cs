@@ -11,6 +11,16 @@ namespace torneTec.XDeskFrame.Component
     internal class Log
     {
         
+        public static void Exception(System.Exception ex)
+        {
+            Exception(ex, null, null, 0);
+        }
+        
+        public static void Exception(System.Exception ex, string comment)
+        {
+            Exception(ex, comment, null, 0);
+        }
+        
         public static void Exception(System.Exception ex, string comment, string file, int line)
         {
             System.Text.StringBuilder b = new System.Text.StringBuilder();

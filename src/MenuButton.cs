@@ -168,7 +168,7 @@ namespace torneTec.XDeskFrame.Component
     {
       // The control is created with the command id; for a non-zero id the frame routes the command
       // through the binding, so only id 0 needs this object advised as event sink.
-      var controlObj = controls.CreateControl(CommandID, torneTec.XDeskFrameLib2.EXFToolbarControlType.ExFToolbarControlTypeButton, -1);
+      var controlObj = controls.CreateControl(CommandID, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctButton, -1);
       var button = controlObj as torneTec.XDeskFrameLib2.IXFToolbarButton;
       SetProperties(button);
       // Advising for a non-zero id as well could deliver each click twice, once through the
@@ -195,12 +195,98 @@ namespace torneTec.XDeskFrame.Component
     {
       // Same rule as InsertItem: properties are pushed first, and events are advised only when no
       // binding exists.
-      var controlObj = controls.CreateTemporaryControl(expanderButton, CommandID, torneTec.XDeskFrameLib2.EXFToolbarControlType.ExFToolbarControlTypeButton, index);
+      var controlObj = controls.CreateTemporaryControl(expanderButton, CommandID, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctButton, index);
       var button = controlObj as torneTec.XDeskFrameLib2.IXFToolbarButton;
       SetProperties(button);
       if (0 == CommandID)
       {
         button.AdviseEvents(this);
+      }
+    }
+
+    /// <summary>
+    /// Appends the button to a native popup menu, with the command id as item id. The state is asked
+    /// first, the way the toolbar asks it in UpdateState, so a handler may also hide the button.
+    /// </summary>
+    /// <param name="pMenu">
+    /// The menu to append to.
+    /// </param>
+    /// <returns>
+    /// <see langword="true"/> if the button was visible and appended.
+    /// </returns>
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    public unsafe bool InsertItem(CMenu* pMenu)
+    {
+      bool enabled = m_enabled;
+      bool isChecked = m_checked;
+      if (null != UpdateCommandState)
+      {
+        var args = new torneTec.Common.FrameComponent.UpdateCommandStateEventArgs(m_commandId);
+        OnUpdateCommandState(this, args);
+        enabled = args.IsEnabled;
+        isChecked = args.IsChecked;
+      }
+      try
+      {
+        // As in the toolbar path, the action and the sink write the fields, which then win.
+        if (null != UpdateState)
+        {
+          UpdateState(this, m_context);
+          enabled = m_enabled;
+          isChecked = m_checked;
+        }
+        var eventSink = m_buttonEventSink;
+        if (null != eventSink)
+        {
+          eventSink.UpdateState(this, m_context);
+          enabled = m_enabled;
+          isChecked = m_checked;
+        }
+      }
+      catch (System.Exception x)
+      {
+        Log.Exception(x);
+        enabled = false;
+      }
+      if (!m_visible)
+      {
+        return false;
+      }
+      HMENU__* hMenu = pMenu->m_hMenu;
+      // A group start gets a separator unless it would be the first entry of the menu.
+      if (m_beginGroup && 0 < Module1.GetMenuItemCount(hMenu))
+      {
+        Module1.AppendMenuW(hMenu, MF_SEPARATOR, 0, null);
+      }
+      uint flags = (enabled ? 0u : MF_GRAYED) | (isChecked ? MF_CHECKED : 0u);
+      Module1.AppendMenuW(hMenu, flags, (nuint)(uint)m_commandId, m_caption);
+      if (m_defaultItem)
+      {
+        Module1.SetMenuDefaultItem(hMenu, (uint)m_commandId, 0);
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// Runs the button's command after it was chosen in a popup menu. A frame command has no binding
+    /// of its own, so it is handed to the frame, which routes it to the binding owning the id.
+    /// </summary>
+    internal void RunCommand()
+    {
+      if (null == m_binding && 0 != m_commandId)
+      {
+        try
+        {
+          Frame.MainWindow.ExecuteCommand(m_commandId);
+        }
+        catch (System.Exception x)
+        {
+          Log.Exception(x);
+        }
+      }
+      else
+      {
+        OnExecuted(this, System.EventArgs.Empty);
       }
     }
 
@@ -694,5 +780,31 @@ namespace torneTec.XDeskFrame.Component
     {
       return (null != UpdateCommandState);
     }
+
+    private const uint MF_GRAYED = 0x1;
+    private const uint MF_CHECKED = 0x8;
+    private const uint MF_SEPARATOR = 0x800;
+
+    private torneTec.Common.FrameComponent.FrameCommandBinding m_binding;
+    private torneTec.Common.ContextMenuService.IDsMenuContext m_context;
+    private int m_commandId;
+    private int m_iconId;
+    private int m_tempIconId;
+    private int m_shortcutKey;
+    private int m_helpId;
+    private bool m_beginGroup;
+    private bool m_visible;
+    private bool m_enabled;
+    private bool m_checked;
+    private bool m_defaultItem;
+    private string m_caption;
+    private string m_description;
+    private string m_tooltip;
+    private string m_category;
+    private string m_key;
+    private object m_userData;
+    private System.Action<torneTec.Common.ContextMenuService.IDsMenuButton, torneTec.Common.ContextMenuService.IDsMenuContext> m_executeAction;
+    private System.Action<torneTec.Common.ContextMenuService.IDsMenuButton, torneTec.Common.ContextMenuService.IDsMenuContext> m_updateStateAction;
+    private torneTec.Common.ContextMenuService.Com.IDsMenuButtonEvents m_buttonEventSink;
   }
 }

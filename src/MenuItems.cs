@@ -473,6 +473,21 @@ namespace torneTec.XDeskFrame.Component
 		}
 
 		/// <summary>
+		/// Creates and inserts a new menu button at a position within an existing item group.
+		/// </summary>
+		/// <param name="commandId">The ID of the frame command to use for this menu item.</param>
+		/// <param name="itemGroup">The name of the item group. An unknown group appends the button as AddButton does.</param>
+		/// <param name="relativeIndex">The position within the item group or -1 for the end of the group.</param>
+		/// <returns>The newly created menu button.</returns>
+		public unsafe IDsMenuButton InsertButtonIntoGroup(int commandId, string itemGroup, int relativeIndex)
+		{
+			int itemIndex;
+			int groupIndex;
+			GetItemIndex(itemGroup, relativeIndex, &itemIndex, &groupIndex);
+			return InsertButton(commandId, itemIndex, groupIndex);
+		}
+
+		/// <summary>
 		/// Creates and adds a menu button to the end of the menu.
 		/// </summary>
 		/// <param name="commandId">The ID of the frame command to use for this menu item.</param>
@@ -534,6 +549,21 @@ namespace torneTec.XDeskFrame.Component
 		public torneTec.Common.ContextMenuService.IDsMenuItems AddSubmenuToGroup(string caption, string itemGroup)
 		{
 			return InsertSubmenuIntoGroup(caption, itemGroup, -1);
+		}
+
+		/// <summary>
+		/// Creates and inserts a new submenu at a position within an existing item group.
+		/// </summary>
+		/// <param name="caption">The caption of the submenu.</param>
+		/// <param name="itemGroup">The name of the item group. An unknown group appends the submenu as AddSubmenu does.</param>
+		/// <param name="relativeIndex">The position within the item group or -1 for the end of the group.</param>
+		/// <returns>The new submenu.</returns>
+		public unsafe IDsMenuItems InsertSubmenuIntoGroup(string caption, string itemGroup, int relativeIndex)
+		{
+			int itemIndex;
+			int groupIndex;
+			GetItemIndex(itemGroup, relativeIndex, &itemIndex, &groupIndex);
+			return InsertSubmenu(caption, itemIndex, groupIndex);
 		}
 
 		/// <summary>

@@ -80,11 +80,6 @@ internal partial class Module1
     [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
     [MethodImpl(MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe int DeleteObject(void* p0);
-
-    [DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
-    [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int ClientToScreen(HWND__* p0, tagPOINT* p1);
 
     [SuppressUnmanagedCodeSecurity]
@@ -764,31 +759,6 @@ internal partial class Module1
     [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
     internal static extern void _Init_thread_lock();
 
-    internal static int DsDestroyContextMenuService()
-    {
-        int num = 0;
-        try
-        {
-            // TearDown runs before Frame.Disconnect. If TearDown throws, Disconnect is skipped and
-            // the error code is returned.
-            ContextMenuService instance = ContextMenuService.Instance;
-            if (instance != null)
-                instance.TearDown();
-            Frame.Disconnect();
-        }
-        catch (COMException ex)
-        {
-            // The return value is an HRESULT. 0 means success, a COMException passes its own code
-            // through, and any other exception maps to E_FAIL (-2147467259).
-            num = ex.HResult;
-        }
-        catch (Exception)
-        {
-            num = -2147467259;
-        }
-        return num;
-    }
-
     internal static int _AfxInitManaged()
     {
         return 0;
@@ -1044,21 +1014,6 @@ internal partial class Module1
     internal static unsafe long OnWorkbookTabGetState(DsCWorkbookTabInfo* tabInfo, ulong wParam, long lParam)
     {
         return GetWorkbookTabState(tabInfo);
-    }
-
-    /// <summary>
-    /// This walks the InnerException chain recursively and stops at null, so a null argument
-    /// appends nothing. Each level, including the first, is written under the "Inner Exception"
-    /// heading, followed by its stack trace.
-    /// </summary>
-    internal static void AppendExceptionDetails(Exception ex, StringBuilder message)
-    {
-        if (null != ex)
-        {
-            message.AppendFormat("\n--- Inner Exception:\n    {0}\n", (object) ex.Message);
-            message.Append(ex.StackTrace);
-            AppendExceptionDetails(ex.InnerException, message);
-        }
     }
 
     internal static unsafe void CheckObject(CObject* obj)

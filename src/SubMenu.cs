@@ -19,11 +19,33 @@ internal class SubMenu : MenuItems
     /// </summary>
     public override void InsertItem(IXFToolbarControls controls)
     {
-        IXFToolbarPopupButton popup = (IXFToolbarPopupButton)controls.CreateControl(0, EXFToolbarControlType.EXFToolbarControlPopup, -1);
+        IXFToolbarPopupButton popup = (IXFToolbarPopupButton)controls.CreateControl(0, EXFToolbarControlType.xftbctPopup, -1);
         popup.Title = m_caption;
         popup.BeginGroup = m_beginGroup ? 1 : 0;
         base.InsertItem(popup.ChildToolbar.Controls);
         popup.SetGroupSeparators(GetGroupSeparators());
+    }
+
+    /// <summary>
+    /// Appends the items as a popup submenu under the caption; a submenu with no visible item is
+    /// left out.
+    /// </summary>
+    [return: MarshalAs(UnmanagedType.U1)]
+    public override unsafe bool InsertItem(CMenu* pMenu)
+    {
+        CMenu popup;
+        popup.m_hMenu = Module1.CreatePopupMenu();
+        if (!ContextMenu.InsertItems(this, &popup))
+        {
+            Module1.DestroyMenu(popup.m_hMenu);
+            return false;
+        }
+        if (m_beginGroup && 0 < Module1.GetMenuItemCount(pMenu->m_hMenu))
+        {
+            Module1.AppendMenuW(pMenu->m_hMenu, MF_SEPARATOR, 0, null);
+        }
+        Module1.AppendMenuW(pMenu->m_hMenu, MF_POPUP, (nuint)popup.m_hMenu, m_caption);
+        return true;
     }
 
     /// <summary>
@@ -37,6 +59,9 @@ internal class SubMenu : MenuItems
     {
         m_beginGroup = value;
     }
+
+    private const uint MF_POPUP = 0x10;
+    private const uint MF_SEPARATOR = 0x800;
 
     private string m_caption;
     private bool m_beginGroup;

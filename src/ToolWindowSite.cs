@@ -175,6 +175,11 @@ internal sealed partial class ToolWindowSite : WindowSite, IToolWindowSite, IXFC
     internal sealed override unsafe CWnd* GetHost() => (CWnd*)m_pHostWnd;
 
     /// <summary>
+    /// The native tab info of the host window; null once detached.
+    /// </summary>
+    internal sealed override unsafe DsCWorkbookTabInfo* GetWorkbookTabInfo() => null != m_pHostWnd ? m_pHostWnd->GetWorkbookTabInfo() : null;
+
+    /// <summary>
     /// The tab is looked up by id on every call rather than cached, so it may be null once removed.
     /// </summary>
     internal sealed override IXFControlbarTab GetControlbarTab()

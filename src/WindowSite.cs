@@ -309,6 +309,15 @@ internal abstract partial class WindowSite : BaseWindowSite, IWindowSite
     [return: MarshalAs(UnmanagedType.U1)]
     protected bool GetDockingOption(EXFTabDockingOptionFlags flag) => (m_dockingOptions & (int)flag) == 0;
 
+    /// <summary>
+    /// Asks the host for the covered state of the window's controlbar tab; unknown without a tab.
+    /// </summary>
+    private EXFCoveredState GetCovered()
+    {
+        IXFControlbarTab tab = GetControlbarTab();
+        return null != tab ? tab.CoveredState : EXFCoveredState.EXFCoveredStateUnknown;
+    }
+
     private void UpdateDockingOptions()
     {
         IXFControlbarTab tab = GetControlbarTab();

@@ -85,13 +85,13 @@ namespace torneTec.XDeskFrame.Component {
             }
         }
         
-        internal static IFileManagerNet FileManager {
+        internal static IFileManager FileManager {
             get {
                 object obj = null;
                 Guid iid = typeof(IFileManager).GUID;
                 obj = null;
                 g_host.GetFileManager(ref iid, out obj);
-                return ((IFileManagerNet)(obj));
+                return ((IFileManager)(obj));
             }
         }
         
@@ -277,7 +277,7 @@ namespace torneTec.XDeskFrame.Component {
         /// <summary>
         /// Rejects null and empty names before a context is built.
         /// </summary>
-        internal static IKeyboardContext CreateKeyboardContext(string name) {
+        internal static torneTec.Common.FrameComponent.IKeyboardContext CreateKeyboardContext(string name) {
             if (string.IsNullOrEmpty(name)) {
                 throw new ArgumentException("Invalid keyboard context name.");
             }
@@ -391,6 +391,18 @@ namespace torneTec.XDeskFrame.Component {
         public virtual IRibbon Ribbon {
             get {
                 return this.GetRibbon();
+            }
+        }
+        
+        /// <summary>
+        /// Built once and reused until Disconnect, which clears it.
+        /// </summary>
+        public virtual IApplicationVariables Variables {
+            get {
+                if ((null == m_applicationVariables)) {
+                    m_applicationVariables = new ApplicationVariables(((_Application)(Frame.Host)).Variables);
+                }
+                return m_applicationVariables;
             }
         }
         
