@@ -33,7 +33,14 @@ namespace torneTec.XDeskFrame.Component
             foreach (System.Tuple<int, System.Func<int, object>> t in w)
             {
                 BackstageWindowSite site = new BackstageWindowSite(t.Item1);
-                Frame.Ribbon.AddBackstageTabWindow(t.Item1, t.Item2(t.Item1));
+                object window = t.Item2(t.Item1);
+                // The window gets its site as a document window does through IDocumentWindow.SetSite.
+                torneTec.Common.FrameComponent.IBackstageWindow b = (window as torneTec.Common.FrameComponent.IBackstageWindow);
+                if ((null != b))
+                {
+                    b.SetSite(site);
+                }
+                Frame.Ribbon.AddBackstageTabWindow(t.Item1, window);
                 m_backstageWindows.Add(site);
             }
             w.Clear();

@@ -27,7 +27,8 @@ namespace Stubs.Host
 
         public string Name { get; }
         public string Version { get; }
-        public int Visible { get; private set; }
+        /// <summary>The host's visibility flag; any non-zero value means visible.</summary>
+        public int Visible { get; set; }
         public HostConnectionPoint<_ApplicationEvents> Events { get; }
         public HostMainWindow MainWindow { get; } = new HostMainWindow();
         public HostApplicationVariables Variables { get; } = new HostApplicationVariables();

@@ -211,7 +211,7 @@ namespace Stubs.Host
         public List<HostViewSet> Items { get; } = new List<HostViewSet>();
         public int Count => Items.Count;
         public IXFViewSet Item(int index) => Items[index];
-        public IXFViewSet ActiveViewSet => Items.FirstOrDefault(v => v.Active);
+        public IXFViewSet ActiveViewSet => Items.FirstOrDefault(v => null != v && v.Active);
 
         public HostViewSet Add(Guid id)
         {

@@ -246,6 +246,7 @@ namespace Stubs.Host
 
         internal HostRibbon(HostConnectionPoint<_MainWindowEvents> events) => m_events = events;
 
+        /// <summary>The ribbon's tabs and groups are the keys; other ids are rejected.</summary>
         public Dictionary<int, bool> TabVisible { get; } = new Dictionary<int, bool>();
         public Dictionary<int, bool> GroupVisible { get; } = new Dictionary<int, bool>();
         public Dictionary<int, object> BackstageWindows { get; } = new Dictionary<int, object>();
@@ -258,13 +259,13 @@ namespace Stubs.Host
             get => m_selectedTabId;
             set
             {
-                m_selectedTabId = value;
+                m_selectedTabId = Known(TabVisible, value);
                 m_events.Raise(s => s.RibbonTabSelected(value));
             }
         }
 
-        public void ShowTab(int tabId, int visible) => TabVisible[tabId] = (0 != visible);
-        public void ShowGroup(int groupId, int visible) => GroupVisible[groupId] = (0 != visible);
+        public void ShowTab(int tabId, int visible) => TabVisible[Known(TabVisible, tabId)] = (0 != visible);
+        public void ShowGroup(int groupId, int visible) => GroupVisible[Known(GroupVisible, groupId)] = (0 != visible);
         public void AddBackstageTabWindow(int tabId, object window) => BackstageWindows.Add(tabId, window);
 
         public void ActivateBackstageTabWindow(int tabId) =>
@@ -274,5 +275,8 @@ namespace Stubs.Host
 
         /// <summary>The user opens the backstage view: the main window's sinks hear that it loads.</summary>
         public void LoadBackstage() => m_events.Raise(s => s.RibbonBackstageLoading());
+
+        private static int Known(Dictionary<int, bool> ids, int id) =>
+            ids.ContainsKey(id) ? id : throw new ArgumentException("The ribbon has no tab or group " + id + ".");
     }
 }

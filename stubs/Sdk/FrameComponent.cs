@@ -369,6 +369,12 @@ namespace torneTec.Common.FrameComponent
         event EventHandler<UpdateCommandStateEventArgs> UpdateButtonState;
     }
 
+    /// <summary>A backstage window that takes its site; the kernel hands it over when it creates the window.</summary>
+    public interface IBackstageWindow
+    {
+        void SetSite(IBackstageWindowSite site);
+    }
+
     public interface INavigationBarPeekControlSite : IBaseWindowSite
     {
         Guid ViewSetId { get; }
