@@ -9,6 +9,7 @@ namespace torneTec.XDeskFrame.Component
     {
         private const uint TPM_RIGHTBUTTON = 0x2;
         private const uint TPM_RETURNCMD = 0x100;
+        private const uint MF_SEPARATOR = 0x800;
 
         /// <summary>
         /// A menu created by the service has no window site.
@@ -128,6 +129,17 @@ namespace torneTec.XDeskFrame.Component
                 }
             }
             return anyInserted;
+        }
+
+        /// <summary>
+        /// A group start gets a separator unless it would be the first entry of the menu.
+        /// </summary>
+        internal static unsafe void AppendGroupSeparator(HMENU__* hMenu)
+        {
+            if (0 < Module1.GetMenuItemCount(hMenu))
+            {
+                Module1.AppendMenuW(hMenu, MF_SEPARATOR, 0, null);
+            }
         }
 
         /// <summary>

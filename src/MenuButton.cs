@@ -253,10 +253,9 @@ namespace torneTec.XDeskFrame.Component
         return false;
       }
       HMENU__* hMenu = pMenu->m_hMenu;
-      // A group start gets a separator unless it would be the first entry of the menu.
-      if (m_beginGroup && 0 < Module1.GetMenuItemCount(hMenu))
+      if (m_beginGroup)
       {
-        Module1.AppendMenuW(hMenu, MF_SEPARATOR, 0, null);
+        ContextMenu.AppendGroupSeparator(hMenu);
       }
       uint flags = (enabled ? 0u : MF_GRAYED) | (isChecked ? MF_CHECKED : 0u);
       Module1.AppendMenuW(hMenu, flags, (nuint)(uint)m_commandId, m_caption);
@@ -783,7 +782,6 @@ namespace torneTec.XDeskFrame.Component
 
     private const uint MF_GRAYED = 0x1;
     private const uint MF_CHECKED = 0x8;
-    private const uint MF_SEPARATOR = 0x800;
 
     private torneTec.Common.FrameComponent.FrameCommandBinding m_binding;
     private torneTec.Common.ContextMenuService.IDsMenuContext m_context;

@@ -40,9 +40,9 @@ internal class SubMenu : MenuItems
             Module1.DestroyMenu(popup.m_hMenu);
             return false;
         }
-        if (m_beginGroup && 0 < Module1.GetMenuItemCount(pMenu->m_hMenu))
+        if (m_beginGroup)
         {
-            Module1.AppendMenuW(pMenu->m_hMenu, MF_SEPARATOR, 0, null);
+            ContextMenu.AppendGroupSeparator(pMenu->m_hMenu);
         }
         Module1.AppendMenuW(pMenu->m_hMenu, MF_POPUP, (nuint)popup.m_hMenu, m_caption);
         return true;
@@ -61,7 +61,6 @@ internal class SubMenu : MenuItems
     }
 
     private const uint MF_POPUP = 0x10;
-    private const uint MF_SEPARATOR = 0x800;
 
     private string m_caption;
     private bool m_beginGroup;
