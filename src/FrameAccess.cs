@@ -697,9 +697,8 @@ namespace torneTec.XDeskFrame.Component
         /// </returns>
         public IMenuItems AddSubmenu(string caption, bool beginGroup)
         {
-            // Always returns null and adds nothing to the menu, so callers must handle a null
-            // result.
-            IMenuItems submenu = null;
+            SubMenu submenu = new SubMenu(caption, null, beginGroup);
+            m_items.Add(submenu);
             return submenu;
         }// AddSubmenu()
 

@@ -19,7 +19,20 @@ internal class SubMenu : MenuItems
     /// </summary>
     public override void InsertItem(IXFToolbarControls controls)
     {
-        IXFToolbarPopupButton popup = (IXFToolbarPopupButton)controls.CreateControl(0, EXFToolbarControlType.xftbctPopup, -1);
+        FillPopup((IXFToolbarPopupButton)controls.CreateControl(0, EXFToolbarControlType.xftbctPopup, -1));
+    }
+
+    /// <summary>
+    /// Shows the submenu as a temporary popup button at the index; its children are lasting items of
+    /// the popup's child toolbar.
+    /// </summary>
+    public override void InsertTemporaryItem(IXFToolbarControls controls, IXFToolbarButton expanderButton, int index)
+    {
+        FillPopup((IXFToolbarPopupButton)controls.CreateTemporaryControl(expanderButton, 0, EXFToolbarControlType.xftbctPopup, index));
+    }
+
+    private void FillPopup(IXFToolbarPopupButton popup)
+    {
         popup.Title = m_caption;
         popup.BeginGroup = m_beginGroup ? 1 : 0;
         base.InsertItem(popup.ChildToolbar.Controls);

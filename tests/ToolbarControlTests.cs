@@ -277,31 +277,37 @@ namespace ComponentKernelNET.Tests
         [Fact]
         public void Job6_an_opened_menu_expander_shows_the_items_its_handlers_add()
         {
-            int executed = 0;
+            int executed = 0, childExecuted = 0;
             using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) =>
                 e.CreateMenuExpander(500).Opening += (o, a) =>
                 {
                     a.MenuItems.AddButton(501).Executed += (b, x) => executed++;
                     a.MenuItems.AddCommand(site.GetCommand(600), true);
+                    IMenuItems more = a.MenuItems.AddSubmenu("More", true);
+                    more.AddButton(511);
+                    more.AddButton(512).Executed += (b, x) => childExecuted++;
                 }).Start();
             kernel.Toolbars.DefineCommand(600, "Paste");
 
             HostButton expander = Host<HostButton>(kernel, 500);
             Assert.Equal((EXFToolbarControlType.xftbctMenuExpander, 1), (expander.Type, expander.Dynamic));
             List<HostControl> items = kernel.Toolbars.OpenMenuExpander(expander);
-            Assert.Equal(new[] { 500, 501, 600 }, Ids(kernel));
-            Assert.Equal(new[] { 501, 600 }, items.Select(i => i.CommandID));
+            Assert.Equal(new[] { 500, 501, 600, 0 }, Ids(kernel));
+            Assert.Equal(new[] { 501, 600, 0 }, items.Select(i => i.CommandID));
             Assert.Equal(("Paste", 1), (items[1].Title, items[1].BeginGroup));
+            HostPopup popup = Assert.IsType<HostPopup>(items[2]);
+            Assert.Equal(("More", 1), (popup.Title, popup.BeginGroup));
+            Assert.Equal(new[] { 511, 512 }, popup.ChildToolbar.Controls.Items.Select(c => c.CommandID));
 
             Assert.True(kernel.Messages.SendCommand(501));
-            Assert.Equal(1, executed);
+            Assert.True(kernel.Messages.SendCommand(512));
+            Assert.Equal((1, 1), (executed, childExecuted));
         }
 
         [Fact]
         public void Expander_items_go_right_after_the_first_expander_with_that_id_and_are_replaced_on_each_opening()
         {
             var opened = new List<string>();
-            bool noSubmenu = false;
             int round = 0, executed = 0;
             using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) =>
             {
@@ -311,7 +317,6 @@ namespace ComponentKernelNET.Tests
                     round++;
                     a.MenuItems.AddButton(500 + round).Executed += (b, x) => executed++;
                     a.MenuItems.AddButton().Executed += (b, x) => executed += 10;
-                    noSubmenu = (null == a.MenuItems.AddSubmenu("More"));
                 };
                 e.CreateEditBox(7);
                 e.CreateMenuExpander(500).Opening += (o, a) => opened.Add("second");
@@ -320,7 +325,6 @@ namespace ComponentKernelNET.Tests
             HostButton[] expanders = kernel.Toolbars.InitialToolbar.Controls.Items.OfType<HostButton>().ToArray();
             kernel.Toolbars.OpenMenuExpander(expanders[0]);
             Assert.Equal(new[] { 500, 501, 0, 7, 500 }, Ids(kernel));
-            Assert.True(noSubmenu);
 
             kernel.Toolbars.OpenMenuExpander(expanders[0]);
             Assert.Equal(new[] { 500, 502, 0, 7, 500 }, Ids(kernel));
