@@ -236,6 +236,9 @@ namespace ComponentKernelNET.Tests
             ((IDsMenuButton)button).Execute = (b, c) => heard.Add("action " + c.MenuKey);
             ((IDsMenuButtonEventSource)button).AdviseEvents(new MenuSink(heard, "sink"));
             menu.Items.AddCommand(window.DocumentSite.GetCommand(702), true);
+            var own = new FrameCommandBinding(702);
+            own.Executed += (s, e) => heard.Add("binding");
+            kernel.Component.Site.Commands.Add(own);
             menu.Items.AddButton(703).Visible = false;
             ((IDsContextMenu)menu).Context = new KeyedMenuContext("doc");
             ((IDsContextMenuEventSource)menu).MenuClosed += m => heard.Add("closed");
@@ -249,7 +252,8 @@ namespace ComponentKernelNET.Tests
             fail = true;
             PopupMenuUser.Choose(701);
             menu.Show();
-            Assert.Equal(new[] { "executed", "action doc", "sink 701 doc", "closed", "closed", "closed", "executed", "closed" }, heard);
+            // A frame command goes to the host, which routes it to the component's binding.
+            Assert.Equal(new[] { "executed", "action doc", "sink 701 doc", "closed", "binding", "closed", "closed", "executed", "closed" }, heard);
             Assert.Equal(new[] { 702 }, kernel.Host.MainWindow.Executed);
             Assert.True(Logged("menu command failed"));
         }

@@ -23,6 +23,7 @@ namespace Stubs.Host
             Name = name;
             Version = version;
             Events = new HostConnectionPoint<_ApplicationEvents>(this);
+            MainWindow = new HostMainWindow(MessageManager);
         }
 
         public string Name { get; }
@@ -30,7 +31,7 @@ namespace Stubs.Host
         /// <summary>The host's visibility flag; any non-zero value means visible.</summary>
         public int Visible { get; set; }
         public HostConnectionPoint<_ApplicationEvents> Events { get; }
-        public HostMainWindow MainWindow { get; } = new HostMainWindow();
+        public HostMainWindow MainWindow { get; }
         public HostApplicationVariables Variables { get; } = new HostApplicationVariables();
         public HostMessageManager MessageManager { get; } = new HostMessageManager();
         public HostFileManager FileManager { get; } = new HostFileManager();

@@ -51,8 +51,11 @@ namespace Stubs.Host
 
     public class HostMainWindow : _MainWindow, IXFMainWindow3, IConnectionPointContainer
     {
-        public HostMainWindow()
+        private readonly HostMessageManager m_messages;
+
+        public HostMainWindow(HostMessageManager messages)
         {
+            m_messages = messages;
             Events = new HostConnectionPoint<_MainWindowEvents>(this);
             Toolbars = new HostToolbars(Events);
             ViewSets = new HostViewSets(Events);
@@ -80,7 +83,12 @@ namespace Stubs.Host
         IXFControlbars IXFMainWindow3.Controlbars => Controlbars;
         IXFViewSets IXFMainWindow3.ViewSets => ViewSets;
 
-        public void ExecuteCommand(int commandId) => Executed.Add(commandId);
+        /// <summary>Records the command and routes it to the advised message sinks, as the host executes a command.</summary>
+        public void ExecuteCommand(int commandId)
+        {
+            Executed.Add(commandId);
+            m_messages.SendCommand(commandId);
+        }
         public int CanExecuteCommand(int commandId) => Executable.Contains(commandId) ? 1 : 0;
         public void SetHicon(int iconId, int hIcon) => Icons[iconId] = hIcon;
         public void SetHbitmap(int iconId, int hBitmap) => Bitmaps[iconId] = hBitmap;
@@ -139,7 +147,6 @@ namespace Stubs.Host
     {
         protected HostStatusbarPane(string name) => Name = name;
         public string Name { get; }
-        public string Text { get; set; }
     }
 
     public class HostTextPane : HostStatusbarPane, _StatusbarExtendedTextPane
@@ -150,7 +157,6 @@ namespace Stubs.Host
     public class HostProgressPane : HostStatusbarPane, _StatusbarExtendedProgressPane
     {
         public HostProgressPane(string name) : base(name) { }
-        public int Position { get; set; }
     }
 
     /// <summary>The controlbars: tabs by id, and observers of a tab id's state.</summary>
@@ -160,9 +166,6 @@ namespace Stubs.Host
         private int m_nextCookie = 1;
 
         public Dictionary<int, HostControlbarTab> Tabs { get; } = new Dictionary<int, HostControlbarTab>();
-        public int ObserverCount => m_observers.Count;
-
-        public HostControlbarTab AddTab(int tabId) => Tabs[tabId] = new HostControlbarTab();
         public IXFControlbarTab FindTabId(int tabId) => Tabs.TryGetValue(tabId, out HostControlbarTab t) ? t : null;
 
         public int AttachTabIdObserver(int tabId, IXFControlbarTabEvents observer)
@@ -176,17 +179,6 @@ namespace Stubs.Host
             if (!m_observers.Remove(cookie))
             {
                 throw new ArgumentException("Unknown observer cookie.");
-            }
-        }
-
-        /// <summary>The user hides or closes a tab (or shows it again): the tab's observers hear of it.</summary>
-        public void ChangeTabState(int tabId, EXFControlbarTabStateChange state)
-        {
-            HostControlbarTab tab = Tabs[tabId];
-            tab.Visible = (EXFControlbarTabStateChange.EXFControlbarTabStateChangeUnknown == state) ? 1 : 0;
-            foreach (Tuple<int, IXFControlbarTabEvents> o in m_observers.Values.Where(o => o.Item1 == tabId).ToList())
-            {
-                o.Item2.TabStateChanged(tab, state);
             }
         }
     }

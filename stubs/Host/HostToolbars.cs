@@ -54,8 +54,8 @@ namespace Stubs.Host
             return c;
         }
 
-        public IXFCommand GetCommand(int commandId) =>
-            Commands.TryGetValue(commandId, out HostCommand c) ? c : throw new ArgumentException("Unknown command id " + commandId + ".");
+        /// <summary>Null for an id the host doesn't know.</summary>
+        public IXFCommand GetCommand(int commandId) => Commands.TryGetValue(commandId, out HostCommand c) ? c : null;
 
         public IXFToolbarControls InitialControls => InitialToolbar.Controls;
         IXFRibbon IXFToolbars.Ribbon => (0 != HasRibbon) ? Ribbon : null;

@@ -203,7 +203,6 @@ namespace torneTec.XDeskFrameLib2
 
     public interface _StatusbarPaneBase
     {
-        string Text { get; set; }
     }
 
     public interface _StatusbarExtendedTextPane : _StatusbarPaneBase
@@ -212,7 +211,6 @@ namespace torneTec.XDeskFrameLib2
 
     public interface _StatusbarExtendedProgressPane : _StatusbarPaneBase
     {
-        int Position { get; set; }
     }
 
     public interface IXFCommand

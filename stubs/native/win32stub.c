@@ -11,7 +11,6 @@
 #define MF_GRAYED 0x1u
 #define MF_DISABLED 0x2u
 #define MF_BITMAP 0x4u
-#define MF_CHECKED 0x8u
 #define MF_POPUP 0x10u
 #define MF_OWNERDRAW 0x100u
 #define MF_BYPOSITION 0x400u
@@ -126,28 +125,6 @@ int AppendMenuW(void *h, unsigned flags, uintptr_t id, const uint16_t *text)
     return 1;
 }
 
-int EnableMenuItem(void *h, unsigned item, unsigned enable)
-{
-    Menu *m = menuOf(h);
-    Item *it = m ? find(m, item, enable) : NULL;
-    int old;
-    if (!it) return -1;
-    old = it->flags & (MF_GRAYED | MF_DISABLED);
-    it->flags = (it->flags & ~(MF_GRAYED | MF_DISABLED)) | (enable & (MF_GRAYED | MF_DISABLED));
-    return old;
-}
-
-unsigned CheckMenuItem(void *h, unsigned item, unsigned check)
-{
-    Menu *m = menuOf(h);
-    Item *it = m ? find(m, item, check) : NULL;
-    unsigned old;
-    if (!it) return (unsigned)-1;
-    old = it->flags & MF_CHECKED;
-    it->flags = (it->flags & ~MF_CHECKED) | (check & MF_CHECKED);
-    return old;
-}
-
 /* item == -1 removes the default; otherwise the item (of this menu only) becomes the one default. */
 int SetMenuDefaultItem(void *h, unsigned item, unsigned byPos)
 {
@@ -223,13 +200,6 @@ int GetCursorPos(POINT *p)
 {
     if (!p) return 0;
     *p = cursor;
-    return 1;
-}
-
-int SetCursorPos(int x, int y)
-{
-    cursor.x = x;
-    cursor.y = y;
     return 1;
 }
 
