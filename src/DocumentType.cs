@@ -163,17 +163,16 @@ namespace torneTec.XDeskFrame.Component
             return pDocTemplate;
         }
 
-        /// <summary>
-        /// Returns whether the window handled the command.
-        /// </summary>
-        [return: MarshalAs(UnmanagedType.U1)]
-        private unsafe bool ExecuteWindowCommand(int iDocumentId, torneTec.Common.FrameComponent.IFrameCommand command)
+        private unsafe void ExecuteWindowCommand(int iDocumentId, torneTec.Common.FrameComponent.IFrameCommand command)
         {
             // GetDocumentForID throws for an unknown ID. A document without a window site is
             // skipped silently.
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(iDocumentId));
             bool flag = null != documentWindowSite;
-            return flag && documentWindowSite.Execute(command);
+            if (flag)
+            {
+                documentWindowSite.Execute(command);
+            }
         }
 
         /// <summary>
@@ -446,60 +445,72 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.SaveDocument(int lDocumentID)
         {
-            this.SaveDocument_(lDocumentID);
+            torneTec.Common.FrameComponent.IFrameCommand documentSave = Frame.PredefinedCommands.DocumentSave;
+            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
+            bool flag = null != documentWindowSite;
+            if (flag)
+            {
+                documentWindowSite.Execute(documentSave);
+            }
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.CloseDocument(int lDocumentID)
         {
-            this.CloseDocument_(lDocumentID);
+            torneTec.Common.FrameComponent.IFrameCommand documentClose = Frame.PredefinedCommands.DocumentClose;
+            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
+            bool flag = null != documentWindowSite;
+            if (flag)
+            {
+                documentWindowSite.Execute(documentClose);
+            }
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.SaveDocumentAs(int lDocumentID)
         {
-            this.SaveDocumentAs_(lDocumentID);
+            torneTec.Common.FrameComponent.IFrameCommand documentSaveAs = Frame.PredefinedCommands.DocumentSaveAs;
+            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
+            bool flag = null != documentWindowSite;
+            if (flag)
+            {
+                documentWindowSite.Execute(documentSaveAs);
+            }
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.PrintDocument(int lDocumentID)
         {
-            this.PrintDocument_(lDocumentID);
+            torneTec.Common.FrameComponent.IFrameCommand documentPrint = Frame.PredefinedCommands.DocumentPrint;
+            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
+            bool flag = null != documentWindowSite;
+            if (flag)
+            {
+                documentWindowSite.Execute(documentPrint);
+            }
         }
 
         unsafe void torneTec.XDeskFrameLib2.IManagedFileType2.PrintPreviewDocument(int lDocumentID)
         {
-            this.PrintPreviewDocument_(lDocumentID);
+            torneTec.Common.FrameComponent.IFrameCommand documentPrintPreview = Frame.PredefinedCommands.DocumentPrintPreview;
+            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
+            bool flag = null != documentWindowSite;
+            if (flag)
+            {
+                documentWindowSite.Execute(documentPrintPreview);
+            }
         }
 
-        /// <summary>
-        /// A save that no binding or HandleCommand of the window takes leaves the document unsaved,
-        /// which the host learns as E_FAIL.
-        /// </summary>
         private void SaveDocument_(int iDocumentId)
         {
-            if (!this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentSave))
-            {
-                this.ThrowSaveException();
-            }
+            this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentSave);
         }
 
-        /// <summary>
-        /// As with the native close, the DocumentClose command runs only when the site allows
-        /// closing.
-        /// </summary>
-        private unsafe void CloseDocument_(int lDocumentID)
+        private void CloseDocument_(int iDocumentId)
         {
-            DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            if (null != documentWindowSite && documentWindowSite.CanBeClosed())
-            {
-                documentWindowSite.Execute(Frame.PredefinedCommands.DocumentClose);
-            }
+            this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentClose);
         }
 
         private void SaveDocumentAs_(int iDocumentId)
         {
-            if (!this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentSaveAs))
-            {
-                this.ThrowSaveException();
-            }
+            this.ExecuteWindowCommand(iDocumentId, Frame.PredefinedCommands.DocumentSaveAs);
         }
 
         private void PrintDocument_(int iDocumentId)

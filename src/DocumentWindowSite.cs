@@ -72,19 +72,19 @@ internal sealed class DocumentWindowSite : WindowSite, IDocumentWindowSite
 
     /// <summary>
     /// Runs a frame command on the window: the binding that FindCommandBinding finds is executed,
-    /// otherwise HandleCommand decides. Returns whether the command was handled.
+    /// otherwise HandleCommand decides.
     /// </summary>
-    [return: MarshalAs(UnmanagedType.U1)]
-    internal bool Execute(IFrameCommand command)
+    internal void Execute(IFrameCommand command)
     {
         FrameCommandBinding? binding = FindCommandBinding(command.CommandID);
         if (null != binding)
         {
             binding.OnExecuted(this);
-            return true;
         }
-
-        return OnCommand(command.CommandID);
+        else
+        {
+            OnCommand(command.CommandID);
+        }
     }
 
     [return: MarshalAs(UnmanagedType.U1)]

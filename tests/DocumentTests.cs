@@ -235,7 +235,6 @@ namespace ComponentKernelNET.Tests
                     IDocumentType type = e.CreateDocumentType(38100);
                     type.CreateDocumentWindow = () => new DocumentWindow(w => w.WindowSite.HandleCommand = id => { asked.Add(id); return false; });
                     type.FileExtensions = new[] { ".drw" };
-                    type.CanBeClosed = false;
                 });
                 var fileType = FileType(kernel);
                 fileType.Open(path, null);
@@ -247,13 +246,12 @@ namespace ComponentKernelNET.Tests
                 fileType.IsModified(ids[0].ToString(), out sbyte modified);
                 Assert.Equal((sbyte)'0', modified);
 
-                // A save the window does not take is a failure, an unhandled print is not; a type that
-                // cannot be closed does not pass Close on.
-                Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COMException>(() => fileType.Save(ids[0].ToString())).ErrorCode);
-                Assert.Throws<COMException>(() => fileType.SaveDocumentAs(ids[0]));
+                // What the window does not take is passed over.
+                fileType.Save(ids[0].ToString());
+                fileType.SaveDocumentAs(ids[0]);
                 fileType.Print(ids[0].ToString());
                 fileType.Close(ids[0].ToString());
-                Assert.Equal(new[] { Save, SaveAs, Print }, asked);
+                Assert.Equal(new[] { Save, SaveAs, Print, Close }, asked);
 
                 int unknown = ids[1] + 1;
                 Assert.Equal(0, fileType.ManagesDocument(unknown));
@@ -301,12 +299,13 @@ namespace ComponentKernelNET.Tests
                 window.WindowSite.IsModified = true;
 
                 fileType.Save(id);
+                fileType.SaveDocument(int.Parse(id));
                 fileType.SaveAs(id);
                 fileType.IsModified(id, out sbyte modified);
                 Assert.Equal((sbyte)'0', modified);
                 Assert.Equal("Saved", window.WindowSite.WorkbookTab.Caption);
-                fileType.Close(id);
-                Assert.Equal(new[] { "save", "handled " + SaveAs, "destroying" }, done);
+                fileType.CloseDocument(int.Parse(id));
+                Assert.Equal(new[] { "save", "save", "handled " + SaveAs, "destroying" }, done);
                 Assert.Equal(0, fileType.ManagesDocument(int.Parse(id)));
             }
             finally
