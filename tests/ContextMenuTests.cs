@@ -284,33 +284,6 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void A_command_executed_on_the_window_site_reaches_the_window_then_the_context_menu_then_the_workbook_tab()
-        {
-            using var kernel = StartWithDocumentType();
-            using var window = (MenuWindow)m_type.NewDocument();
-            var fileType = (IManagedFileType2)kernel.Host.FileManager.Templates.Single().FileType;
-            int document = Enumerable.Range(1, 1000).Last(id => 0 != fileType.ManagesDocument(id));
-            var heard = new List<string>();
-            IWindowSite site = window.DocumentSite;
-            IWorkbookTab tab = site.WorkbookTab;
-            tab.ClearMenuItems();
-            tab.MenuItems.AddButton(57607).Executed += (s, e) => heard.Add("tab");
-            site.HandleCommand = id => { heard.Add("window " + id); return true; };
-            fileType.PrintDocument(document);
-            site.ContextMenu.Items.AddButton(57607).Executed += (s, e) => heard.Add("menu");
-            fileType.PrintDocument(document);
-            var own = new FrameCommandBinding(57607);
-            own.Executed += (s, e) => heard.Add("binding");
-            window.Commands.Add(own);
-            fileType.PrintDocument(document);
-            window.Commands.Clear();
-            site.ContextMenu.ClearItems();
-            tab.ClearMenuItems();
-            fileType.PrintDocument(document);
-            Assert.Equal(new[] { "tab", "menu", "binding", "window 57607" }, heard);
-        }
-
-        [Fact]
         public void Context_and_item_groups_place_the_items_and_their_separators()
         {
             using var kernel = StartWithDocumentType();

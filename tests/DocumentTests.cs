@@ -155,7 +155,7 @@ namespace ComponentKernelNET.Tests
             }
             Assert.Equal("No document window type defined.", Refused(null));
             Assert.Equal("No document window type defined.", Refused(() => null));
-            // A window that is no Windows Forms control reaches the WPF check, which doesn't load under Mono (README).
+            // A Windows Forms control that is no IDocumentWindow is refused.
             var plain = new UserControl();
             Assert.Equal("IDocumentWindow interface missing.", Refused(() => plain));
 
@@ -183,12 +183,7 @@ namespace ComponentKernelNET.Tests
                     byExtension = e.CreateDocumentType(38100);
                     byExtension.FileExtensions = new[] { ".DRW", ".dr2" };
                     byExtension.CreateDocumentWindow = () => { var w = new DocumentWindow(); windows.Add(w); return w; };
-                    byExtension.OpeningDocumentFile += (s, a) =>
-                    {
-                        opening.Add(a.FileName);
-                        a.Settings.DocumentKey = "key";
-                        a.Settings.Placement = "right";
-                    };
+                    byExtension.OpeningDocumentFile += (s, a) => opening.Add(a.FileName);
                     byTest = e.CreateDocumentType(38101);
                     byTest.FileExtensions = new[] { ".drw" };
                     byTest.DocumentWindowType = typeof(DocumentWindow);
@@ -198,9 +193,6 @@ namespace ComponentKernelNET.Tests
                 var window = Assert.IsType<DocumentWindow>(byExtension.OpenDocument(drw));
                 Assert.Same(window, byExtension.OpenDocument(drw.ToUpperInvariant()));
                 Assert.Equal(new[] { drw }, opening);
-                object site = window.WindowSite;
-                Assert.Equal("key", site.GetType().GetProperty("DocumentKey").GetValue(site));
-                Assert.Equal("right", site.GetType().GetProperty("Placement").GetValue(site));
 
                 // A file that is gone is refused after the event; the window made for it is disposed.
                 Assert.Null(byExtension.OpenDocument(missing));

@@ -16,6 +16,36 @@ namespace ComponentKernelNET.Tests
         private static readonly int[] s_commandIds = { 40001, 57601, 32772, 32773, 32775, 32774, 32781, 57607, 57609, 57606, 57665 };
 
         [Fact]
+        public void Job2_frame_commands_are_the_hosts_commands_and_controls_are_shown_and_hidden_by_id()
+        {
+            using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) =>
+            {
+                e.CreateEditBox(7);
+                e.CreateComboBox(8);
+            }).Start();
+            IFrameComponentSite site = kernel.Component.Site;
+            HostCommand host = kernel.Toolbars.DefineCommand(300, "&Run", "Runs it", "Run", "Tools", 12);
+            IFrameCommand command = site.GetCommand(300);
+            Assert.Equal((300, "&Run", "Runs it", "Run", "Tools", true, 12),
+                (command.CommandID, command.Caption, command.Description, command.Tooltip, command.Category, command.Visible, command.HelpID));
+            command.Caption = "Run &all";
+            command.Visible = false;
+            Assert.Equal(("Run &all", 0), (host.Title, host.Visible));
+            using var icon = new Icon(SystemIcons.Application, 16, 16);
+            command.Icon = icon;
+            Assert.Equal(unchecked((int)icon.Handle.ToInt64()), host.Icon.Hicon);
+            Assert.Equal("Command not found.", Assert.Throws<ArgumentException>(() => site.GetCommand(301)).Message);
+            kernel.Toolbars.DefineCommand(32772, "Save");
+            Assert.Equal("Save", site.PredefinedCommands.DocumentSave.Caption);
+
+            int[] Visible() => kernel.Toolbars.InitialToolbar.Controls.Items.Select(c => c.Visible).ToArray();
+            site.HideControls(new[] { 7, 99, 8 });
+            Assert.Equal(new[] { 0, 0 }, Visible());
+            site.ShowControls(new[] { 99, 8 });
+            Assert.Equal(new[] { 0, 1 }, Visible());
+        }
+
+        [Fact]
         public void Job13_document_and_application_commands_run_the_frame_commands_on_the_main_window()
         {
             using var kernel = new Kernel();

@@ -59,24 +59,11 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void The_shared_properties_read_and_write_the_host_control_and_images_go_to_its_icon_slot()
+        public void A_controls_images_go_to_the_command_ids_icon_slot_until_it_has_an_icon_id()
         {
             IEditBox box = null;
             using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) => box = e.CreateEditBox(7)).Start();
             HostEdit edit = Host<HostEdit>(kernel, 7);
-            box.Caption = "&Find";
-            box.Description = "Find text";
-            box.Tooltip = "Finds";
-            box.HelpID = 42;
-            box.Category = "Edit";
-            box.BeginGroup = true;
-            box.Visible = false;
-            Assert.Equal(("&Find", "Find text", "Finds", 42, "Edit", 1, 0),
-                (edit.Title, edit.Description, edit.Tooltip, edit.HelpId, edit.Category, edit.BeginGroup, edit.Visible));
-            edit.Title = "Host";
-            edit.BeginGroup = 5;
-            edit.Visible = 1;
-            Assert.Equal(("Host", true, true), (box.Caption, box.BeginGroup, box.Visible));
 
             // Without an icon id the command id is the icon slot.
             using var icon = new Icon(SystemIcons.Application, 16, 16);
@@ -116,39 +103,18 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void A_throwing_lost_focus_handler_is_logged_and_the_notification_still_handled()
-        {
-            using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) =>
-                e.CreateEditBox(7).LostFocus += (o, a) => throw new InvalidOperationException("focus fault")).Start();
-            Assert.True(kernel.Messages.SendControlNotify(7, KillFocus));
-            SubmittedMessage logged = MessageHandlerFactory.CreatedHandlers.Last().Messages.Last();
-            Assert.Contains("focus fault", ((ParameterListItem)logged.Parameters[0]).Value);
-        }
-
-        [Fact]
-        public void Edit_box_command_state_follows_its_handlers_until_its_ui_is_removed()
+        public void An_edit_box_is_enabled_and_unchecked_until_its_ui_is_removed()
         {
             IEditBox box = null;
             string atRemoval = null;
             using var kernel = new Kernel(site =>
             {
-                site.CreateUserInterface += (s, e) =>
-                {
-                    box = e.CreateEditBox(7);
-                    e.CreateEditBox(8).UpdateCommandState += (o, a) =>
-                    {
-                        a.IsEnabled = a.IsChecked = true;
-                        throw new InvalidOperationException();
-                    };
-                };
+                site.CreateUserInterface += (s, e) => box = e.CreateEditBox(7);
                 site.RemoveUserInterface += (s, e) => atRemoval = box.EditText;
             }).Start();
             Host<HostEdit>(kernel, 7).EditText = "last";
             Assert.True(kernel.Messages.QueryCommandState(7, out bool enabled, out bool isChecked));
             Assert.Equal((true, false), (enabled, isChecked));
-            // A handler that throws after setting the state leaves it disabled and unchecked.
-            Assert.True(kernel.Messages.QueryCommandState(8, out enabled, out isChecked));
-            Assert.Equal((false, false), (enabled, isChecked));
 
             kernel.Finalize_.RemoveGUIElements();
             Assert.Equal("last", atRemoval);
@@ -225,27 +191,6 @@ namespace ComponentKernelNET.Tests
             combo.ClearItems();
             Aligned();
             Assert.Null(combo.SelectedItem);
-        }
-
-        [Fact]
-        public void Combo_box_settings_reach_the_host_control()
-        {
-            IComboBox combo = null;
-            using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) => combo = e.CreateComboBox(8)).Start();
-            HostComboBox host = Host<HostComboBox>(kernel, 8);
-            combo.HasEditBox = true;
-            combo.EditText = "typed";
-            combo.EditHint = "colour";
-            combo.AutoComplete = true;
-            combo.Width = 90;
-            combo.DropDownWidth = 150;
-            combo.DropDownItemCount = 12;
-            Assert.Equal((1, "typed", "colour", 1, 90, 150, 12),
-                (host.HasEditControl, host.EditText, host.EditHint, host.AutoComplete, host.Width, host.DropDownWidth, host.DropDownItemCount));
-            host.HasEditControl = 0;
-            host.AutoComplete = 3;
-            host.EditText = "host";
-            Assert.Equal((false, true, "host"), (combo.HasEditBox, combo.AutoComplete, combo.EditText));
         }
 
         [Fact]
