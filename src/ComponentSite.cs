@@ -714,9 +714,8 @@ namespace torneTec.XDeskFrame.Component
             Frame.Connect(((torneTec.XDeskFrameLib2.IXFApplication)(punkOwner)));
             try
             {
-                // Any failure here disconnects the frame again, so a failed Connect leaves no
-                // connected frame behind. Fields set before the failure, such as m_application,
-                // keep their values.
+                // Any failure here unadvises the message sink, disconnects the application and
+                // disconnects the frame again, so a failed Connect leaves no connection behind.
                 m_application = new Application(this);
                 System.Guid riid = typeof(torneTec.XDeskFrameLib2.IMessageSink).GUID;
                 // The returned cookie is kept for the Unadvise call in Disconnect.
@@ -727,6 +726,16 @@ namespace torneTec.XDeskFrame.Component
             }
             catch (System.Exception)
             {
+                if ((0 != m_messageSinkCookie))
+                {
+                    MessageManager.Unadvise(m_messageSinkCookie);
+                    m_messageSinkCookie = 0;
+                }
+                if ((null != m_application))
+                {
+                    m_application.Disconnect();
+                    m_application = null;
+                }
                 Frame.Disconnect();
                 throw;
             }

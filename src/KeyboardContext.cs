@@ -12,8 +12,7 @@ namespace torneTec.XDeskFrame.Component
     {
         /// <summary>
         /// A null parent attaches this context to the global keyboard manager. Otherwise the parent
-        /// passed in is not used directly: its own parent is read via GetParent_ and becomes this
-        /// one's parent.
+        /// passed in becomes this one's parent.
         /// </summary>
         public KeyboardContext(string contextId, KeyboardContext parent)
 		{
@@ -25,7 +24,7 @@ namespace torneTec.XDeskFrame.Component
 			}
 			else
 			{
-				parent.GetParent_(out m_parent);
+				m_parent = parent;
 			}
 		}
 
@@ -42,7 +41,7 @@ namespace torneTec.XDeskFrame.Component
         #region Implementation of IKeyboardContext
 
 		/// <summary>
-		/// The child gets this context's parent, not this context, as shown in the constructor.
+		/// The child gets this context as its parent.
 		/// </summary>
 		public virtual IKeyboardContext CreateChild(string contextId)
 		{
@@ -54,11 +53,6 @@ namespace torneTec.XDeskFrame.Component
 
         private Keyboard.IKeyboardContext m_parent;
 		private string m_contextId;
-
-        private void GetParent_(out Keyboard.IKeyboardContext parent)
-        {
-            parent = m_parent;
-        }
 
         private Keyboard.IKeyboardContext GetGlobalContext()
         {

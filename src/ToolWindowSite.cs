@@ -45,6 +45,11 @@ internal sealed partial class ToolWindowSite : WindowSite, IToolWindowSite, IXFC
             if (null != tab)
             {
                 tab.Visible = isClosed ? 1 : 0;
+                if (!value)
+                {
+                    // Shown again: the next hide or close is a change again.
+                    m_lastClosedState = EXFControlbarTabStateChange.EXFControlbarTabStateChangeUnknown;
+                }
             }
         }
     }
@@ -158,7 +163,8 @@ internal sealed partial class ToolWindowSite : WindowSite, IToolWindowSite, IXFC
     void IXFControlbarTabEvents.TabStateChanged(IXFControlbarTab tab, EXFControlbarTabStateChange state)
 #pragma warning restore CA1033
     {
-        // Only hidden and closed states matter; a repeat of the last such state raises no event.
+        // Only hidden and closed states raise the event; a repeat of the last such state raises
+        // none, and any other state (the tab shown again) ends it.
         if ((EXFControlbarTabStateChange.EXFControlbarTabStateChangeHidden == state) ||
             (EXFControlbarTabStateChange.EXFControlbarTabStateChangeClosed == state))
         {
@@ -167,6 +173,10 @@ internal sealed partial class ToolWindowSite : WindowSite, IToolWindowSite, IXFC
                 m_lastClosedState = state;
                 IsClosedChanged?.Invoke(this, EventArgs.Empty);
             }
+        }
+        else
+        {
+            m_lastClosedState = state;
         }
     }
 

@@ -208,7 +208,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Keyboard_context_names_must_not_be_empty_and_a_child_gets_its_creators_parent()
+        public void Keyboard_context_names_must_not_be_empty_and_a_child_is_parented_to_its_creator()
         {
             using var kernel = new Kernel();
             IFrameComponentSite site = kernel.Component.Site;
@@ -216,12 +216,13 @@ namespace ComponentKernelNET.Tests
             Assert.Throws<ArgumentException>(() => site.CreateKeyboardContext(null));
 
             IKeyboardContext outer = site.CreateKeyboardContext("Outer");
-            IKeyboardContext inner = site.CreateKeyboardContext("Inner");
-            ((Keyboard.IKeyboardContext)inner).SetParent((Keyboard.IKeyboardContext)outer);
+            IKeyboardContext inner = outer.CreateChild("Inner");
             var child = (Keyboard.IKeyboardContext)inner.CreateChild("Text");
             child.GetContextID(out string id);
             child.GetParent(out Keyboard.IKeyboardContext parent);
             Assert.Equal("Text", id);
+            Assert.Same(inner, parent);
+            ((Keyboard.IKeyboardContext)inner).GetParent(out parent);
             Assert.Same(outer, parent);
         }
 
