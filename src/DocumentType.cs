@@ -85,8 +85,7 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         internal unsafe void OnDocumentWindowActivated(HWND__* hWnd, int iDocumentID)
         {
-            bool isConnected = Frame.IsConnected;
-            if (isConnected)
+            if (Frame.IsConnected)
             {
                 Frame.FileManager.SetActiveFileID(this.m_cookie, iDocumentID);
                 Frame.MainWindow.OnActivateView((int)hWnd);
@@ -95,8 +94,7 @@ namespace torneTec.XDeskFrame.Component
 
         internal void OnDocumentWindowDeactivated()
         {
-            bool isConnected = Frame.IsConnected;
-            if (isConnected)
+            if (Frame.IsConnected)
             {
                 // uint.MaxValue with document 0 replaces this type's cookie, so the host no longer
                 // sees any file of this type as active.
@@ -112,16 +110,13 @@ namespace torneTec.XDeskFrame.Component
         private object OnCreateDocumentWindow()
         {
             object obj = null;
-            bool flag = null != this.m_createDocumentWindow;
-            if (flag)
+            if (null != this.m_createDocumentWindow)
             {
                 obj = this.m_createDocumentWindow();
             }
-            bool flag2 = null == obj;
-            if (flag2)
+            if (null == obj)
             {
-                bool flag3 = null == this.m_documentWindowType;
-                if (flag3)
+                if (null == this.m_documentWindowType)
                 {
                     throw new NotSupportedException("No document window type defined.");
                 }
@@ -155,8 +150,7 @@ namespace torneTec.XDeskFrame.Component
         private unsafe DsCComponentDocTemplate* GetDocTemplate()
         {
             DsCComponentDocTemplate* pDocTemplate = this.m_pDocTemplate;
-            bool flag = pDocTemplate == null;
-            if (flag)
+            if (pDocTemplate == null)
             {
                 throw new NotSupportedException("This document type has not been added.");
             }
@@ -168,8 +162,7 @@ namespace torneTec.XDeskFrame.Component
             // GetDocumentForID throws for an unknown ID. A document without a window site is
             // skipped silently.
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(iDocumentId));
-            bool flag = null != documentWindowSite;
-            if (flag)
+            if (null != documentWindowSite)
             {
                 documentWindowSite.Execute(command);
             }
@@ -182,8 +175,7 @@ namespace torneTec.XDeskFrame.Component
         private int GetDocumentID(string documentId)
         {
             int result = 0;
-            bool flag = !string.IsNullOrEmpty(documentId);
-            if (flag)
+            if (!string.IsNullOrEmpty(documentId))
             {
                 result = Convert.ToInt32(documentId);
             }
@@ -193,8 +185,7 @@ namespace torneTec.XDeskFrame.Component
         private unsafe DsCComponentDocument* GetDocumentForID(int iDocumentId)
         {
             DsCComponentDocument* ptr = this.FindDocumentForID(iDocumentId);
-            bool flag = ptr == null;
-            if (flag)
+            if (ptr == null)
             {
                 // -2147467259 is the HRESULT E_FAIL, so COM callers receive a generic failure.
                 throw new COMException("No such document.", -2147467259);
@@ -239,47 +230,40 @@ namespace torneTec.XDeskFrame.Component
         {
             DsCComponentDocTemplate* docTemplate = this.GetDocTemplate();
             object obj = this.OnCreateDocumentWindow();
-            bool flag = null == obj;
-            if (flag)
+            if (null == obj)
             {
                 throw new NotSupportedException("No document window created.");
             }
             // Only WinForms Controls and WPF UIElements can be hosted. Any other object is
             // rejected before a site is built around it.
-            bool flag2 = null == obj as Control && !IsWpfElement(obj);
-            if (flag2)
+            if (null == obj as Control && !IsWpfElement(obj))
             {
                 throw new NotSupportedException("Window type not supported.");
             }
             IDocumentWindow documentWindow = (obj as IDocumentWindow);
-            bool flag3 = null == documentWindow;
-            if (flag3)
+            if (null == documentWindow)
             {
                 throw new NotSupportedException("IDocumentWindow interface missing.");
             }
             DocumentWindowSite documentWindowSite = new DocumentWindowSite(this, documentWindow, this.CanBeClosed);
             // Null or empty key and placement values leave the site's defaults in place.
-            bool flag4 = !string.IsNullOrEmpty(settings.DocumentKey);
-            if (flag4)
+            if (!string.IsNullOrEmpty(settings.DocumentKey))
             {
                 documentWindowSite.DocumentKey = settings.DocumentKey;
             }
-            bool flag5 = !string.IsNullOrEmpty(settings.Placement);
-            if (flag5)
+            if (!string.IsNullOrEmpty(settings.Placement))
             {
                 documentWindowSite.Placement = settings.Placement;
             }
             // If registration fails, the site is detached and the window is disposed when it is
             // IDisposable, and null is returned. The caller must handle null rather than expect an
             // exception.
-            bool flag6 = !NativeMethods.AddDocumentToTemplate(docTemplate, obj, documentWindowSite, pszFileName, bAddToMRU ? 1 : 0, settings);
-            if (flag6)
+            if (!NativeMethods.AddDocumentToTemplate(docTemplate, obj, documentWindowSite, pszFileName, bAddToMRU ? 1 : 0, settings))
             {
                 documentWindowSite.DetachHost();
                 documentWindowSite = null;
                 IDisposable disposable = obj as IDisposable;
-                bool flag7 = disposable != null;
-                if (flag7)
+                if (disposable != null)
                 {
                     disposable.Dispose();
                 }
@@ -347,8 +331,7 @@ namespace torneTec.XDeskFrame.Component
         private void Save_(string bstrID)
         {
             int iDocumentId = 0;
-            bool flag = !string.IsNullOrEmpty(bstrID);
-            if (flag)
+            if (!string.IsNullOrEmpty(bstrID))
             {
                 iDocumentId = Convert.ToInt32(bstrID);
             }
@@ -358,8 +341,7 @@ namespace torneTec.XDeskFrame.Component
         private void Close_(string bstrID)
         {
             int iDocumentId = 0;
-            bool flag = !string.IsNullOrEmpty(bstrID);
-            if (flag)
+            if (!string.IsNullOrEmpty(bstrID))
             {
                 iDocumentId = Convert.ToInt32(bstrID);
             }
@@ -369,8 +351,7 @@ namespace torneTec.XDeskFrame.Component
         private void SaveAs_(string bstrID)
         {
             int iDocumentId = 0;
-            bool flag = !string.IsNullOrEmpty(bstrID);
-            if (flag)
+            if (!string.IsNullOrEmpty(bstrID))
             {
                 iDocumentId = Convert.ToInt32(bstrID);
             }
@@ -380,8 +361,7 @@ namespace torneTec.XDeskFrame.Component
         private void Print_(string bstrID)
         {
             int iDocumentId = 0;
-            bool flag = !string.IsNullOrEmpty(bstrID);
-            if (flag)
+            if (!string.IsNullOrEmpty(bstrID))
             {
                 iDocumentId = Convert.ToInt32(bstrID);
             }
@@ -391,8 +371,7 @@ namespace torneTec.XDeskFrame.Component
         private void PrintPreview_(string bstrID)
         {
             int iDocumentId = 0;
-            bool flag = !string.IsNullOrEmpty(bstrID);
-            if (flag)
+            if (!string.IsNullOrEmpty(bstrID))
             {
                 iDocumentId = Convert.ToInt32(bstrID);
             }
@@ -407,13 +386,11 @@ namespace torneTec.XDeskFrame.Component
         {
             pbModified = 48;
             int iDocumentId = 0;
-            bool flag = !string.IsNullOrEmpty(bstrID);
-            if (flag)
+            if (!string.IsNullOrEmpty(bstrID))
             {
                 iDocumentId = Convert.ToInt32(bstrID);
             }
-            bool flag2 = this.IsDocumentModified_(iDocumentId) != 0;
-            if (flag2)
+            if (this.IsDocumentModified_(iDocumentId) != 0)
             {
                 pbModified = 49;
             }
@@ -447,8 +424,7 @@ namespace torneTec.XDeskFrame.Component
         {
             torneTec.Common.FrameComponent.IFrameCommand documentSave = Frame.PredefinedCommands.DocumentSave;
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
+            if (null != documentWindowSite)
             {
                 documentWindowSite.Execute(documentSave);
             }
@@ -458,8 +434,7 @@ namespace torneTec.XDeskFrame.Component
         {
             torneTec.Common.FrameComponent.IFrameCommand documentClose = Frame.PredefinedCommands.DocumentClose;
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
+            if (null != documentWindowSite)
             {
                 documentWindowSite.Execute(documentClose);
             }
@@ -469,8 +444,7 @@ namespace torneTec.XDeskFrame.Component
         {
             torneTec.Common.FrameComponent.IFrameCommand documentSaveAs = Frame.PredefinedCommands.DocumentSaveAs;
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
+            if (null != documentWindowSite)
             {
                 documentWindowSite.Execute(documentSaveAs);
             }
@@ -480,8 +454,7 @@ namespace torneTec.XDeskFrame.Component
         {
             torneTec.Common.FrameComponent.IFrameCommand documentPrint = Frame.PredefinedCommands.DocumentPrint;
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
+            if (null != documentWindowSite)
             {
                 documentWindowSite.Execute(documentPrint);
             }
@@ -491,8 +464,7 @@ namespace torneTec.XDeskFrame.Component
         {
             torneTec.Common.FrameComponent.IFrameCommand documentPrintPreview = Frame.PredefinedCommands.DocumentPrintPreview;
             DocumentWindowSite documentWindowSite = NativeMethods.GetDocumentWindowSite(this.GetDocumentForID(lDocumentID));
-            bool flag = null != documentWindowSite;
-            if (flag)
+            if (null != documentWindowSite)
             {
                 documentWindowSite.Execute(documentPrintPreview);
             }
@@ -545,8 +517,7 @@ namespace torneTec.XDeskFrame.Component
             this.m_pDocTemplate = null;
             this.m_cookie = 0U;
             // Valid IDs are 38100 through 38199 inclusive. 38200 is rejected.
-            bool flag = 38100 > documentTypeId || 38200 <= documentTypeId;
-            if (flag)
+            if (38100 > documentTypeId || 38200 <= documentTypeId)
             {
                 throw new ArgumentException("Invalid command ID (must be in range 38100..38199).");
             }
@@ -688,8 +659,7 @@ namespace torneTec.XDeskFrame.Component
         {
             set
             {
-                bool flag = null == value;
-                if (flag)
+                if (null == value)
                 {
                     throw new ArgumentNullException();
                 }
@@ -704,8 +674,7 @@ namespace torneTec.XDeskFrame.Component
         {
             set
             {
-                bool flag = null == value;
-                if (flag)
+                if (null == value)
                 {
                     throw new ArgumentNullException();
                 }
@@ -728,8 +697,7 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         public virtual unsafe object NewDocument(DocumentWindowSettings settings)
         {
-            bool flag = null == settings;
-            if (flag)
+            if (null == settings)
             {
                 settings = new DocumentWindowSettings();
             }
@@ -811,8 +779,7 @@ namespace torneTec.XDeskFrame.Component
             }
             set
             {
-                bool flag = null == value;
-                if (flag)
+                if (null == value)
                 {
                     throw new ArgumentNullException();
                 }
@@ -871,38 +838,35 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         internal unsafe void EnsureCanAdd()
         {
-            bool flag = this.m_pDocTemplate != null;
-            if (flag)
+            if (this.m_pDocTemplate != null)
             {
                 throw new NotSupportedException("This document type already has been added.");
             }
             // The size passed to the native allocator must match the native template class. If it
             // is allocated too small, the constructor writes past the block.
             DsCComponentDocTemplate* pDocTemplate = (DsCComponentDocTemplate*)NativeMethods.@new(368uL);
-            bool flag2 = false;
+            bool constructed = false;
             DsCComponentDocTemplate* ptr;
             try
             {
-                bool flag3 = null != pDocTemplate;
-                if (flag3)
+                if (null != pDocTemplate)
                 {
                     ptr = NativeMethods.ConstructDocTemplate(pDocTemplate, this);
-                    flag2 = true;
+                    constructed = true;
                 }
                 else
                 {
                     // If allocation returns null, the pointer stays null and later template calls
                     // report the type as not added.
                     ptr = null;
-                    flag2 = true;
+                    constructed = true;
                 }
             }
             finally
             {
-                bool flag4 = !flag2;
-                if (flag4)
+                if (!constructed)
                 {
-                    NativeMethods.___CxxCallUnwindDelDtor((delegate*<void*, void>)(&NativeMethods.DeleteDocTemplate), pDocTemplate);
+                    NativeMethods.___CxxCallUnwindDelDtor(&NativeMethods.DeleteDocTemplate, pDocTemplate);
                 }
             }
             this.m_pDocTemplate = ptr;
@@ -922,8 +886,7 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         internal void SetIcon(torneTec.XDeskFrameLib2.IXFIcon icon)
         {
-            bool flag = null != icon;
-            if (flag)
+            if (null != icon)
             {
                 IconHolder iconHolder = new IconHolder(icon);
                 Bitmap bitmap = this.m_bitmap;
@@ -933,10 +896,10 @@ namespace torneTec.XDeskFrame.Component
                 }
                 else
                 {
-                    Icon icon2 = this.m_icon;
-                    if (null != icon2)
+                    Icon heldIcon = this.m_icon;
+                    if (null != heldIcon)
                     {
-                        iconHolder.Icon = icon2;
+                        iconHolder.Icon = heldIcon;
                     }
                 }
             }
