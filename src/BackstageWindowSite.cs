@@ -97,8 +97,7 @@ namespace torneTec.XDeskFrame.Component
     {
       // With no subscribers the command is forced to enabled, so a backstage button without a
       // handler stays usable.
-      bool value = (null != UpdateButtonState);
-      if (value)
+      if (null != UpdateButtonState)
       {
         try
         {

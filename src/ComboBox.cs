@@ -295,9 +295,6 @@ namespace torneTec.XDeskFrame.Component
     {
       // Each notification handler catches and logs its own exception so that a managed fault never
       // reaches the native notification path.
-      Exception exceptionSelChange = null;
-      Exception exceptionDropDown = null;
-      Exception exceptionKillFocus = null;
       bool handled = false;
       switch (nCode)
       {
@@ -313,8 +310,7 @@ namespace torneTec.XDeskFrame.Component
           }
           catch (Exception exception)
           {
-            exceptionSelChange = exception;
-            Log.Exception(exceptionSelChange, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET\\Sources\\ComboBox.cpp", 132);
+            Log.Exception(exception, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET\\Sources\\ComboBox.cpp", 132);
           }
           // Handled stays true even when the handler threw, because the notification code itself
           // was recognised.
@@ -330,8 +326,7 @@ namespace torneTec.XDeskFrame.Component
           }
           catch (Exception exception)
           {
-            exceptionDropDown = exception;
-            Log.Exception(exceptionDropDown, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET\\Sources\\ComboBox.cpp", 147);
+            Log.Exception(exception, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET\\Sources\\ComboBox.cpp", 147);
           }
           handled = true;
           break;
@@ -345,8 +340,7 @@ namespace torneTec.XDeskFrame.Component
           }
           catch (Exception exception)
           {
-            exceptionKillFocus = exception;
-            Log.Exception(exceptionKillFocus, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET\\Sources\\ComboBox.cpp", 162);
+            Log.Exception(exception, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET\\Sources\\ComboBox.cpp", 162);
           }
           handled = true;
           break;

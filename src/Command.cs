@@ -74,13 +74,11 @@ namespace torneTec.XDeskFrame.Component
             get
             {
                 // The COM property uses 0 for hidden and any nonzero value for visible.
-                bool visible = (0 != m_command.Visible);
-                return visible;
+                return (0 != m_command.Visible);
             }
             set
             {
-                int visible = (value ? 1 : 0);
-                m_command.Visible = visible;
+                m_command.Visible = (value ? 1 : 0);
             }
         }
 
@@ -88,8 +86,7 @@ namespace torneTec.XDeskFrame.Component
 		{
             get 
 			{
-                int helpId = m_command.HelpId;
-                return helpId;
+                return m_command.HelpId;
             }
             set
             {
@@ -107,8 +104,7 @@ namespace torneTec.XDeskFrame.Component
         {
             if (null == m_icon)
             {
-                IXFCommand cmd = m_command;
-                m_icon = cmd.Icon;
+                m_icon = m_command.Icon;
             }
             return m_icon;
         }

@@ -624,7 +624,6 @@ namespace torneTec.XDeskFrame.Component
                 // on every access, with nothing cached.
                 object pUnk = null;
                 System.Guid riid = typeof(torneTec.XDeskFrameLib2.IMessageManager).GUID;
-                pUnk = null;
 #pragma warning disable 618
                 Frame.Host.GetMessageManager(ref riid, out pUnk);
 #pragma warning restore 618
@@ -812,18 +811,16 @@ namespace torneTec.XDeskFrame.Component
             // The shutdown is allowed unless a handler sets Cancel.
             e.Cancel = false;
             raise_ShutdownRequest(this, e);
-            sbyte b;
             if ((false == e.Cancel))
             {
                 // The host expects a character-coded flag: 49 is '1' and means shutdown is
                 // possible, and 48 is '0' means it is not.
-                b = 49;
+                pbIsPossible = 49;
             }
             else
             {
-                b = 48;
+                pbIsPossible = 48;
             }
-            pbIsPossible = b;
         }
         
         /// <summary>
@@ -839,19 +836,17 @@ namespace torneTec.XDeskFrame.Component
             torneTec.Common.FrameComponent.ShutdownEventArgs e = CreateShutdownEventArgs();
             e.Cancel = false;
             raise_StartShutdown(this, e);
-            sbyte b;
             if ((false == e.Cancel))
             {
                 // The meaning is inverted from ShutDownRequest: here the flag says stop. So no
                 // cancel gives 48 ('0', do not stop), and a cancel gives 49 ('1', stop the
                 // shutdown).
-                b = 48;
+                pbStopShutdown = 48;
             }
             else
             {
-                b = 49;
+                pbStopShutdown = 49;
             }
-            pbStopShutdown = b;
         }
         
         /// <summary>

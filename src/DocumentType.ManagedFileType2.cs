@@ -64,7 +64,7 @@ namespace torneTec.XDeskFrame.Component
 
         private void Open_(string bstrPath, string bstrPassword)
         {
-            OpenDocument(bstrPath, true, (DocumentWindowSettings)null);
+            OpenDocument(bstrPath, true, null);
         }
 
         #region IManagedFile2 overrides

@@ -64,8 +64,6 @@ internal class EditBox : ToolbarControl, IEditBox
     {
         bool handled = false;
 
-        Exception? ex = null;
-
         if (EnKillFocus == nCode)
         {
             try
@@ -75,9 +73,8 @@ internal class EditBox : ToolbarControl, IEditBox
                     LostFocus?.Invoke(this, EventArgs.Empty);
                 }
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                ex = e;
                 Log.Exception(ex);
             }
 

@@ -33,8 +33,7 @@ namespace torneTec.XDeskFrame.Component
 		/// </summary>
 		public KeyboardContext(string contextId)
 		{
-		    Keyboard.IKeyboardContext globalContext = (Keyboard.IKeyboardContext)Frame.KeyboardManager;
-			m_parent = globalContext;
+			m_parent = (Keyboard.IKeyboardContext)Frame.KeyboardManager;
 			m_contextId = contextId;
 		}
 

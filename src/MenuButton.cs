@@ -339,7 +339,7 @@ namespace torneTec.XDeskFrame.Component
         // string.
         if (key.GetType() == typeof(string))
         {
-          return ((!string.IsNullOrEmpty(m_key)) && ((string)m_key == (string)key)) ? true : false;
+          return ((!string.IsNullOrEmpty(m_key)) && (m_key == (string)key)) ? true : false;
         }
         else if (0 != m_commandId)
         {

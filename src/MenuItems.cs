@@ -963,8 +963,7 @@ namespace torneTec.XDeskFrame.Component
 					// Null clears the icon by passing a null handle.
 					if (null != value)
 					{
-						IntPtr hBitmap = value.GetHicon();
-						hIcon = (HICON__*)hBitmap.ToPointer();
+						hIcon = (HICON__*)value.GetHicon().ToPointer();
 					}
 					workbookTabInfo->WinHSetIcon(hIcon, false);
 				}
@@ -985,8 +984,7 @@ namespace torneTec.XDeskFrame.Component
 					// Null clears the icon by passing a null handle.
 					if (null != value)
 					{
-						IntPtr hIconIn = value.Handle;
-						hIcon = (HICON__*)hIconIn.ToPointer();
+						hIcon = (HICON__*)value.Handle.ToPointer();
 					}
 					workbookTabInfo->WinHSetIcon(hIcon, true);
 				}
@@ -1025,8 +1023,7 @@ namespace torneTec.XDeskFrame.Component
 		/// <param name="e">The event arguments.</param>
 		protected virtual void raise_MenuOpening(object sender, EventArgs e)
 		{
-			EventHandler<EventArgs> eh = MenuOpening;
-			eh?.Invoke(sender, e);
+			MenuOpening?.Invoke(sender, e);
 		}
 
 		/// <summary>

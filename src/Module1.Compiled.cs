@@ -82,7 +82,7 @@ public partial class Module1
     {
         if (null != ex)
         {
-            message.AppendFormat("\n--- Inner Exception:\n    {0}\n", (object) ex.Message);
+            message.AppendFormat("\n--- Inner Exception:\n    {0}\n", ex.Message);
             message.Append(ex.StackTrace);
             AppendExceptionDetails(ex.InnerException, message);
         }

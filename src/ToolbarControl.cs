@@ -258,8 +258,7 @@ namespace torneTec.XDeskFrame.Component
     {
       // Same policy as the backstage site: with no handlers the command is enabled, and a throwing
       // handler is logged and leaves it disabled and unchecked.
-      bool value = (null != UpdateCommandState);
-      if (value)
+      if (null != UpdateCommandState)
       {
         try
         {

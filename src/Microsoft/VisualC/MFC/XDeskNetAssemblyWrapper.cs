@@ -79,7 +79,6 @@ namespace torneTec.XDeskFrame.Component {
             get {
                 object obj = null;
                 Guid iid = typeof(IKeyboardManager).GUID;
-                obj = null;
                 g_host.GetKeyboardManager(ref iid, out obj);
                 return ((IKeyboardManager)(obj));
             }
@@ -89,7 +88,6 @@ namespace torneTec.XDeskFrame.Component {
             get {
                 object obj = null;
                 Guid iid = typeof(IFileManager).GUID;
-                obj = null;
                 g_host.GetFileManager(ref iid, out obj);
                 return ((IFileManager)(obj));
             }
@@ -99,7 +97,6 @@ namespace torneTec.XDeskFrame.Component {
             get {
                 object obj = null;
                 Guid iid = typeof(IHelpManager).GUID;
-                obj = null;
                 g_host.GetHelpManager(ref iid, out obj);
                 return ((IHelpManager)(obj));
             }
@@ -254,22 +251,18 @@ namespace torneTec.XDeskFrame.Component {
         /// </summary>
         internal static void ShowControls(int[] commandIds, [MarshalAs(UnmanagedType.U1)] bool visible) {
             IXFToolbars xfToolbars = null;
-            int[] ids = null;
-            Exception exception = null;
             try {
                 if (((null != Frame.g_host) 
                             && (null != commandIds))) {
                     xfToolbars = ((IXFToolbars)(((_Application)(Frame.g_host)).MainWindow.Toolbars));
-                    ids = commandIds;
-                    for (int index = 0; (index < ids.Length); index = (index + 1)) {
-                        int cmdId = ids[index];
+                    for (int index = 0; (index < commandIds.Length); index = (index + 1)) {
+                        int cmdId = commandIds[index];
                         xfToolbars.ShowControl(cmdId, (visible ? 1 : 0));
                     }
                 }
             }
             catch (Exception ex) {
-                exception = ex;
-                Log.Exception(exception, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET" +
+                Log.Exception(ex, null, "d:\\_build\\_work\\197\\s\\Sources\\BaseLibraries\\XDeskBaseLibraries\\ComponentKernelNET" +
                             "\\Sources\\Frame.cpp", 157);
             }
         }
@@ -411,10 +404,7 @@ namespace torneTec.XDeskFrame.Component {
         /// </summary>
         public virtual IntPtr MainWindowHandle {
             get {
-                IntPtr result = default(IntPtr);
-                int handle = GetMainWindow().Hwnd;
-                result = new IntPtr(handle);
-                return result;
+                return new IntPtr(GetMainWindow().Hwnd);
             }
         }
         
@@ -520,12 +510,10 @@ namespace torneTec.XDeskFrame.Component {
             m_mainWindowEventCookie = 0;
             m_toolbarEventsCookie = 0;
             IConnectionPointContainer cpc = ((IConnectionPointContainer)(Frame.Host));
-            cp = null;
             Guid iid = typeof(_ApplicationEvents).GUID;
             cpc.FindConnectionPoint(ref iid, out cp);
             cp.Advise(this, out m_applicationEventsCookie);
             cpc = ((IConnectionPointContainer)(GetMainWindow()));
-            cp = null;
             iid = typeof(_MainWindowEvents).GUID;
             cpc.FindConnectionPoint(ref iid, out cp);
             cp.Advise(this, out m_mainWindowEventCookie);
@@ -541,12 +529,10 @@ namespace torneTec.XDeskFrame.Component {
             if (((null != m_site) 
                         && Frame.IsConnected)) {
                 IConnectionPointContainer cpc = ((IConnectionPointContainer)(Frame.Host));
-                cp = null;
                 Guid iid = typeof(_ApplicationEvents).GUID;
                 cpc.FindConnectionPoint(ref iid, out cp);
                 cp.Unadvise(m_applicationEventsCookie);
                 cpc = ((IConnectionPointContainer)(GetMainWindow()));
-                cp = null;
                 iid = typeof(_MainWindowEvents).GUID;
                 cpc.FindConnectionPoint(ref iid, out cp);
                 cp.Unadvise(m_mainWindowEventCookie);
