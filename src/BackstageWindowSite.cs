@@ -66,10 +66,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data to get command identifier, IsEnabled, and IsChecked.</param>
     protected virtual void raise_UpdateButtonState(object value0, UpdateCommandStateEventArgs value1)
     {
-      var value = UpdateButtonState;
-      if (value != null)
+      var handler = UpdateButtonState;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 

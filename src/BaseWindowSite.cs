@@ -53,10 +53,10 @@ namespace torneTec.XDeskFrame.Component
     {
       // Copying the delegate to a local first means a handler removed on another thread between
       // the null check and the call cannot cause a null invocation.
-      var value = Activated;
-      if (value != null)
+      var handler = Activated;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 
@@ -73,10 +73,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data that is empty.</param>
     protected virtual void raise_Deactivating(object value0, EventArgs value1)
     {
-      var value = Deactivating;
-      if (value != null)
+      var handler = Deactivating;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 
@@ -94,10 +94,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data that is empty.</param>
     protected virtual void raise_Destroying(object value0, EventArgs value1)
     {
-      var value = Destroying;
-      if (value != null)
+      var handler = Destroying;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 
@@ -114,10 +114,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data with Handled property and actual HelpID.</param>
     protected virtual void raise_HelpRequested(object value0, HelpRequestedEventArgs value1)
     {
-      var value = HelpRequested;
-      if (value != null)
+      var handler = HelpRequested;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 

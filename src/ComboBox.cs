@@ -168,10 +168,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data that is empty.</param>
     protected virtual void raise_DropDown(object value0, EventArgs value1)
     {
-      var value = DropDown;
-      if (value != null)
+      var handler = DropDown;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 
@@ -187,10 +187,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data that is empty.</param>
     protected virtual void raise_SelectedIndexChanged(object value0, EventArgs value1)
     {
-      var value = SelectedIndexChanged;
-      if (value != null)
+      var handler = SelectedIndexChanged;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 
@@ -238,10 +238,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data that is empty.</param>
     protected virtual void raise_LostFocus(object value0, EventArgs value1)
     {
-      var value = LostFocus;
-      if (value != null)
+      var handler = LostFocus;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 

@@ -21,8 +21,8 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         internal void CreateBackstageWindows()
         {
-            System.Collections.Generic.List<System.Tuple<int, System.Func<int, object>>> w = m_backstageWindowsToCreate;
-            if ((null == w))
+            System.Collections.Generic.List<System.Tuple<int, System.Func<int, object>>> windowsToCreate = m_backstageWindowsToCreate;
+            if ((null == windowsToCreate))
             {
                 return;
             }
@@ -30,20 +30,20 @@ namespace torneTec.XDeskFrame.Component
             {
                 m_backstageWindows = new System.Collections.Generic.List<BackstageWindowSite>();
             }
-            foreach (System.Tuple<int, System.Func<int, object>> t in w)
+            foreach (System.Tuple<int, System.Func<int, object>> pending in windowsToCreate)
             {
-                BackstageWindowSite site = new BackstageWindowSite(t.Item1);
-                object window = t.Item2(t.Item1);
+                BackstageWindowSite site = new BackstageWindowSite(pending.Item1);
+                object window = pending.Item2(pending.Item1);
                 // The window gets its site as a document window does through IDocumentWindow.SetSite.
-                torneTec.Common.FrameComponent.IBackstageWindow b = (window as torneTec.Common.FrameComponent.IBackstageWindow);
-                if ((null != b))
+                torneTec.Common.FrameComponent.IBackstageWindow backstageWindow = (window as torneTec.Common.FrameComponent.IBackstageWindow);
+                if ((null != backstageWindow))
                 {
-                    b.SetSite(site);
+                    backstageWindow.SetSite(site);
                 }
-                Frame.Ribbon.AddBackstageTabWindow(t.Item1, window);
+                Frame.Ribbon.AddBackstageTabWindow(pending.Item1, window);
                 m_backstageWindows.Add(site);
             }
-            w.Clear();
+            windowsToCreate.Clear();
         }
         
         /// <summary>
@@ -51,11 +51,11 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         void torneTec.XDeskFrameLib2.IMessageSink.OnCommand(int nID, out int pbHandled)
         {
-            torneTec.Common.FrameComponent.FrameCommandBinding b = TryGetBinding(nID);
+            torneTec.Common.FrameComponent.FrameCommandBinding binding = TryGetBinding(nID);
             pbHandled = 0;
-            if ((null != b))
+            if ((null != binding))
             {
-                b.OnExecuted(this);
+                binding.OnExecuted(this);
                 pbHandled = 1;
             }
         }
@@ -65,14 +65,14 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         void torneTec.XDeskFrameLib2.IMessageSink.OnUpdateCommandUI(int nID, out int pbEnabled, out int pbChecked, out int pbHandled)
         {
-            torneTec.Common.FrameComponent.FrameCommandBinding b = TryGetBinding(nID);
+            torneTec.Common.FrameComponent.FrameCommandBinding binding = TryGetBinding(nID);
             pbEnabled = 0;
             pbChecked = 0;
             pbHandled = 0;
-            if ((null != b))
+            if ((null != binding))
             {
                 torneTec.Common.FrameComponent.UpdateCommandStateEventArgs e = new torneTec.Common.FrameComponent.UpdateCommandStateEventArgs(nID);
-                b.OnUpdateCommandState(this, e);
+                binding.OnUpdateCommandState(this, e);
                 pbEnabled = (e.IsEnabled ? 1 : 0);
                 pbChecked = (e.IsChecked ? 1 : 0);
                 pbHandled = 1;
@@ -85,13 +85,13 @@ namespace torneTec.XDeskFrame.Component
         void torneTec.XDeskFrameLib2.IMessageSink.OnControlNotify(int nID, int nCode, out int pbHandled)
         {
             pbHandled = 0;
-            System.Collections.Generic.List<ToolbarControl> o = m_toolbarControls;
-            if ((null != o))
+            System.Collections.Generic.List<ToolbarControl> toolbarControls = m_toolbarControls;
+            if ((null != toolbarControls))
             {
-                foreach (ToolbarControl tb in o)
+                foreach (ToolbarControl toolbarControl in toolbarControls)
                 {
-                    if (((tb.CommandID == nID) 
-                                && tb.OnNotification(nCode)))
+                    if (((toolbarControl.CommandID == nID) 
+                                && toolbarControl.OnNotification(nCode)))
                     {
                         pbHandled = 1;
                         break;

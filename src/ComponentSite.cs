@@ -37,12 +37,12 @@ namespace torneTec.XDeskFrame.Component
             // The field is copied to a local first, so a handler removed on another thread between
             // the null check and the call cannot cause a NullReferenceException. A handler that
             // unsubscribes during the raise is still called this time.
-            System.EventHandler<System.EventArgs> c = m_connectToOtherComponents;
-            if ((null != c))
+            System.EventHandler<System.EventArgs> handler = m_connectToOtherComponents;
+            if ((null != handler))
             {
                 // Handlers run in subscription order, and an exception from one stops the rest. It
                 // then propagates out to the host call that raised the event.
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -68,10 +68,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_CreateUserInterface(object value0, torneTec.Common.FrameComponent.CreateUserInterfaceEventArgs value1)
         {
-            System.EventHandler<torneTec.Common.FrameComponent.CreateUserInterfaceEventArgs> c = m_createUserInterface;
-            if ((null != c))
+            System.EventHandler<torneTec.Common.FrameComponent.CreateUserInterfaceEventArgs> handler = m_createUserInterface;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -97,10 +97,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_FinalizeInitialization(object value0, System.EventArgs value1)
         {
-            System.EventHandler<System.EventArgs> c = m_finalizeInitialization;
-            if ((null != c))
+            System.EventHandler<System.EventArgs> handler = m_finalizeInitialization;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -128,10 +128,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_StartupCompleted(object value0, System.EventArgs value1)
         {
-            System.EventHandler<System.EventArgs> c = m_startupCompleted;
-            if ((null != c))
+            System.EventHandler<System.EventArgs> handler = m_startupCompleted;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -158,10 +158,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_ShutdownRequest(object value0, torneTec.Common.FrameComponent.ShutdownEventArgs value1)
         {
-            System.EventHandler<torneTec.Common.FrameComponent.ShutdownEventArgs> c = m_shutdownRequest;
-            if ((null != c))
+            System.EventHandler<torneTec.Common.FrameComponent.ShutdownEventArgs> handler = m_shutdownRequest;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -188,10 +188,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_StartShutdown(object value0, torneTec.Common.FrameComponent.ShutdownEventArgs value1)
         {
-            System.EventHandler<torneTec.Common.FrameComponent.ShutdownEventArgs> c = m_startShutdown;
-            if ((null != c))
+            System.EventHandler<torneTec.Common.FrameComponent.ShutdownEventArgs> handler = m_startShutdown;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -217,10 +217,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_StoppedShutdown(object value0, torneTec.Common.FrameComponent.StoppedShutdownEventArgs value1)
         {
-            System.EventHandler<torneTec.Common.FrameComponent.StoppedShutdownEventArgs> c = m_stoppedShutdown;
-            if ((null != c))
+            System.EventHandler<torneTec.Common.FrameComponent.StoppedShutdownEventArgs> handler = m_stoppedShutdown;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -248,10 +248,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_RemoveNonPersistentUserInterface(object value0, System.EventArgs value1)
         {
-            System.EventHandler<System.EventArgs> c = m_removeNonPersistentUserInterface;
-            if ((null != c))
+            System.EventHandler<System.EventArgs> handler = m_removeNonPersistentUserInterface;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -279,10 +279,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_RemoveUserInterface(object value0, System.EventArgs value1)
         {
-            System.EventHandler<System.EventArgs> c = m_removeUserInterface;
-            if ((null != c))
+            System.EventHandler<System.EventArgs> handler = m_removeUserInterface;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -308,10 +308,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_RemoveComponentConnections(object value0, System.EventArgs value1)
         {
-            System.EventHandler<System.EventArgs> c = m_removeComponentConnections;
-            if ((null != c))
+            System.EventHandler<System.EventArgs> handler = m_removeComponentConnections;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -339,10 +339,10 @@ namespace torneTec.XDeskFrame.Component
         [System.Runtime.CompilerServices.SpecialName()]
         protected virtual void raise_Disconnect(object value0, System.EventArgs value1)
         {
-            System.EventHandler<System.EventArgs> c = m_disconnect;
-            if ((null != c))
+            System.EventHandler<System.EventArgs> handler = m_disconnect;
+            if ((null != handler))
             {
-                c(value0, value1);
+                handler(value0, value1);
             }
         }
         
@@ -464,12 +464,12 @@ namespace torneTec.XDeskFrame.Component
             if ((38100 <= documentTypeId) 
                         && (38200 > documentTypeId))
             {
-                DocumentType c = new DocumentType(documentTypeId);
+                DocumentType documentType = new DocumentType(documentTypeId);
                 // Document types are only collected here. They are registered with the file
                 // manager by AddDocumentTypes after CreateUserInterface, so types created after
                 // that point are not registered until that runs again.
-                m_documentTypesCreated.Add(c);
-                return c;
+                m_documentTypesCreated.Add(documentType);
+                return documentType;
             }
             throw new System.ArgumentException("Invalid command ID (must be in range 38100..38199).");
         }
@@ -493,10 +493,10 @@ namespace torneTec.XDeskFrame.Component
                 throw new System.ArgumentException();
             }
             // The -1 position appends the control after the existing initial controls.
-            torneTec.XDeskFrameLib2.IXFToolbarButton b = ((torneTec.XDeskFrameLib2.IXFToolbarButton)(Frame.MainWindow.Toolbars.InitialControls.CreateControl(commandId, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctMenuExpander, -1)));
+            torneTec.XDeskFrameLib2.IXFToolbarButton button = ((torneTec.XDeskFrameLib2.IXFToolbarButton)(Frame.MainWindow.Toolbars.InitialControls.CreateControl(commandId, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctMenuExpander, -1)));
             // Unlike the edit box and combo box, the expander is not kept in m_toolbarControls. It
             // is therefore neither searched by TryGetBinding nor detached in RemoveGUIElements.
-            b.Dynamic = 1;
+            button.Dynamic = 1;
             return m_application.AddMenuExpander(commandId);
         }
         
@@ -517,16 +517,16 @@ namespace torneTec.XDeskFrame.Component
             {
                 throw new System.ArgumentException();
             }
-            torneTec.XDeskFrameLib2.IXFToolbarEdit o = ((torneTec.XDeskFrameLib2.IXFToolbarEdit)(Frame.MainWindow.Toolbars.InitialControls.CreateControl(commandId, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctEdit, -1)));
-            EditBox c = new EditBox(commandId, o);
+            torneTec.XDeskFrameLib2.IXFToolbarEdit toolbarEdit = ((torneTec.XDeskFrameLib2.IXFToolbarEdit)(Frame.MainWindow.Toolbars.InitialControls.CreateControl(commandId, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctEdit, -1)));
+            EditBox editBox = new EditBox(commandId, toolbarEdit);
             // The list is created lazily, so m_toolbarControls stays null when no toolbar control
             // has been made. Every reader checks it for null.
             if ((null == m_toolbarControls))
             {
                 m_toolbarControls = new System.Collections.Generic.List<ToolbarControl>();
             }
-            m_toolbarControls.Add(c);
-            return c;
+            m_toolbarControls.Add(editBox);
+            return editBox;
         }
         
         /// <summary>
@@ -546,14 +546,14 @@ namespace torneTec.XDeskFrame.Component
             {
                 throw new System.ArgumentException();
             }
-            torneTec.XDeskFrameLib2.IXFToolbarComboBox o = ((torneTec.XDeskFrameLib2.IXFToolbarComboBox)(Frame.MainWindow.Toolbars.InitialControls.CreateControl(commandId, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctComboBox, -1)));
-            ComboBox c = new ComboBox(commandId, o);
+            torneTec.XDeskFrameLib2.IXFToolbarComboBox toolbarCombo = ((torneTec.XDeskFrameLib2.IXFToolbarComboBox)(Frame.MainWindow.Toolbars.InitialControls.CreateControl(commandId, torneTec.XDeskFrameLib2.EXFToolbarControlType.xftbctComboBox, -1)));
+            ComboBox comboBox = new ComboBox(commandId, toolbarCombo);
             if ((null == m_toolbarControls))
             {
                 m_toolbarControls = new System.Collections.Generic.List<ToolbarControl>();
             }
-            m_toolbarControls.Add(c);
-            return c;
+            m_toolbarControls.Add(comboBox);
+            return comboBox;
         }
         
         /// <summary>
@@ -635,19 +635,19 @@ namespace torneTec.XDeskFrame.Component
         {
             torneTec.XDeskFrameLib2.IFileManager fileManager = Frame.FileManager;
             System.Guid iid = typeof(torneTec.XDeskFrameLib2.IManagedFileType).GUID;
-            foreach (DocumentType dt in m_documentTypesCreated)
+            foreach (DocumentType documentType in m_documentTypesCreated)
             {
                 // EnsureCanAdd runs before registration, so a type that cannot be added throws
                 // before the file manager sees it. Types already registered in this loop stay
                 // registered, and the list is not cleared.
-                dt.EnsureCanAdd();
+                documentType.EnsureCanAdd();
                 uint pRegistryCookie = 0;
                 // The cookie returned by the host is stored in the document type, and the icon is
                 // fetched only after registration by TypeId.
-                fileManager.AddFileTemplate(ref iid, dt, dt.GetDocString(), 0, ref pRegistryCookie);
-                dt.SetCookie(pRegistryCookie);
-                torneTec.XDeskFrameLib2.IXFIcon o = fileManager.GetIcon(dt.TypeId);
-                dt.SetIcon(o);
+                fileManager.AddFileTemplate(ref iid, documentType, documentType.GetDocString(), 0, ref pRegistryCookie);
+                documentType.SetCookie(pRegistryCookie);
+                torneTec.XDeskFrameLib2.IXFIcon icon = fileManager.GetIcon(documentType.TypeId);
+                documentType.SetIcon(icon);
             }
             // The list is cleared only after every type registers successfully, so a second call
             // does not register the same types twice.
@@ -659,43 +659,43 @@ namespace torneTec.XDeskFrame.Component
             // Bindings are looked up in a fixed order: the component's own commands, then the
             // application, then toolbar controls, then backstage windows. The first match wins, so
             // an ID bound in more than one place resolves to the earliest source.
-            torneTec.Common.FrameComponent.FrameCommandBinding b = m_commands.TryGetBinding(commandId);
-            if ((null == b))
+            torneTec.Common.FrameComponent.FrameCommandBinding binding = m_commands.TryGetBinding(commandId);
+            if ((null == binding))
             {
-                b = m_application.TryGetBinding(commandId);
-                if ((null == b))
+                binding = m_application.TryGetBinding(commandId);
+                if ((null == binding))
                 {
                     // The list field is read into a local and checked for null, because both lists
                     // are created lazily and may never exist.
-                    System.Collections.Generic.List<ToolbarControl> o = m_toolbarControls;
-                    if ((null != o))
+                    System.Collections.Generic.List<ToolbarControl> toolbarControls = m_toolbarControls;
+                    if ((null != toolbarControls))
                     {
-                        foreach (ToolbarControl tb in o)
+                        foreach (ToolbarControl toolbarControl in toolbarControls)
                         {
-                            b = tb.TryGetBinding(commandId);
-                            if ((null != b))
+                            binding = toolbarControl.TryGetBinding(commandId);
+                            if ((null != binding))
                             {
-                                return b;
+                                return binding;
                             }
                         }
                     }
-                    System.Collections.Generic.List<BackstageWindowSite> p = m_backstageWindows;
-                    if ((null != p))
+                    System.Collections.Generic.List<BackstageWindowSite> backstageWindows = m_backstageWindows;
+                    if ((null != backstageWindows))
                     {
-                        foreach (BackstageWindowSite bw in p)
+                        foreach (BackstageWindowSite backstageWindow in backstageWindows)
                         {
-                            b = bw.TryGetBinding(commandId);
-                            if ((null != b))
+                            binding = backstageWindow.TryGetBinding(commandId);
+                            if ((null != binding))
                             {
-                                // The loop breaks instead of returning, but b is returned below
-                                // either way. If no window matches, b is null.
+                                // The loop breaks instead of returning, but binding is returned
+                                // below either way. If no window matches, binding is null.
                                 break;
                             }
                         }
                     }
                 }
             }
-            return b;
+            return binding;
         }
         
         /// <summary>
@@ -873,12 +873,12 @@ namespace torneTec.XDeskFrame.Component
             raise_RemoveUserInterface(this, System.EventArgs.Empty);
             // Controls are detached only after the RemoveUserInterface handlers have run, so those
             // handlers can still reach their toolbar controls.
-            System.Collections.Generic.List<ToolbarControl> o = m_toolbarControls;
-            if ((null != o))
+            System.Collections.Generic.List<ToolbarControl> toolbarControls = m_toolbarControls;
+            if ((null != toolbarControls))
             {
-                foreach (ToolbarControl tb in o)
+                foreach (ToolbarControl toolbarControl in toolbarControls)
                 {
-                    tb.DetachControl();
+                    toolbarControl.DetachControl();
                 }
                 m_toolbarControls.Clear();
             }
@@ -913,15 +913,15 @@ namespace torneTec.XDeskFrame.Component
                 MessageManager.Unadvise(m_messageSinkCookie);
                 m_messageSinkCookie = 0;
                 m_application.Disconnect();
-                System.Collections.Generic.List<System.Tuple<int, System.Func<int, object>>> w = m_backstageWindowsToCreate;
-                if ((null != w))
+                System.Collections.Generic.List<System.Tuple<int, System.Func<int, object>>> windowsToCreate = m_backstageWindowsToCreate;
+                if ((null != windowsToCreate))
                 {
-                    w.Clear();
+                    windowsToCreate.Clear();
                 }
-                System.Collections.Generic.List<BackstageWindowSite> o = m_backstageWindows;
-                if ((null != o))
+                System.Collections.Generic.List<BackstageWindowSite> backstageWindows = m_backstageWindows;
+                if ((null != backstageWindows))
                 {
-                    o.Clear();
+                    backstageWindows.Clear();
                 }
                 // After this, Name throws and no second Disconnect can reach the component.
                 m_component = null;
@@ -944,25 +944,25 @@ namespace torneTec.XDeskFrame.Component
         ///  </summary>
         void torneTec.XDeskFrameLib2.IComponentFinalize2.ShutdownCanceled(torneTec.XDeskFrameLib2.ShutdownCanceledReasonConstants reason)
         {
-            // Reason values not listed in the switch fall back to Unspecific, because r is set
-            // before the switch and no case overrides it.
-            torneTec.Common.FrameComponent.StoppedShutdownReason r = torneTec.Common.FrameComponent.StoppedShutdownReason.Unspecific;
+            // Reason values not listed in the switch fall back to Unspecific, because stoppedReason
+            // is set before the switch and no case overrides it.
+            torneTec.Common.FrameComponent.StoppedShutdownReason stoppedReason = torneTec.Common.FrameComponent.StoppedShutdownReason.Unspecific;
             switch (reason)
             {
                 case torneTec.XDeskFrameLib2.ShutdownCanceledReasonConstants.xfscrNone:
-                    r = torneTec.Common.FrameComponent.StoppedShutdownReason.Unspecific;
+                    stoppedReason = torneTec.Common.FrameComponent.StoppedShutdownReason.Unspecific;
                     break;
                 case torneTec.XDeskFrameLib2.ShutdownCanceledReasonConstants.xfscrComponentCanceled:
-                    r = torneTec.Common.FrameComponent.StoppedShutdownReason.ComponentCanceledShutdown;
+                    stoppedReason = torneTec.Common.FrameComponent.StoppedShutdownReason.ComponentCanceledShutdown;
                     break;
                 case torneTec.XDeskFrameLib2.ShutdownCanceledReasonConstants.xfscrUserCanceled:
-                    r = torneTec.Common.FrameComponent.StoppedShutdownReason.UserCanceledShutdown;
+                    stoppedReason = torneTec.Common.FrameComponent.StoppedShutdownReason.UserCanceledShutdown;
                     break;
                 case torneTec.XDeskFrameLib2.ShutdownCanceledReasonConstants.xfscrError:
-                    r = torneTec.Common.FrameComponent.StoppedShutdownReason.AnErrorOccurred;
+                    stoppedReason = torneTec.Common.FrameComponent.StoppedShutdownReason.AnErrorOccurred;
                     break;
             }
-            raise_StoppedShutdown(this, new torneTec.Common.FrameComponent.StoppedShutdownEventArgs(r));
+            raise_StoppedShutdown(this, new torneTec.Common.FrameComponent.StoppedShutdownEventArgs(stoppedReason));
         }
     }
 }

@@ -916,13 +916,13 @@ namespace torneTec.XDeskFrame.Component
         internal string GetDocString()
         {
             string[] fileExtensions = this.m_fileExtensions;
-            string str = (null == fileExtensions) ? "" : string.Join(";", fileExtensions);
+            string extensions = (null == fileExtensions) ? "" : string.Join(";", fileExtensions);
             return string.Format("\n{0}\n{1}\n{2}\n{3}\n\n\n{4}", new object[]
             {
                 this.m_unsavedDocumentTitle,
                 this.m_newCommand.Caption,
                 this.m_fileFilter,
-                str,
+                extensions,
                 this.m_newCommand.CommandID.ToString()
             });
         }

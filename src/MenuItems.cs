@@ -627,17 +627,17 @@ namespace torneTec.XDeskFrame.Component
 		/// <returns>The position of the item.</returns>
 		public int FindItem(object key)
 		{
-			int groupIndex;
+			int index;
 			if (0 < m_items.Count)
 			{
-				groupIndex = 0;
+				index = 0;
 				do
 				{
-					if (m_items[groupIndex].HasKey(key))
-						return groupIndex;
-					++groupIndex;
+					if (m_items[index].HasKey(key))
+						return index;
+					++index;
 				}
-				while (groupIndex < m_items.Count);
+				while (index < m_items.Count);
 			}
 			return -1;
 		}

@@ -73,19 +73,19 @@ namespace torneTec.XDeskFrame.Component
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
         public virtual bool TryGetPane(string name, out torneTec.Common.FrameComponent.IStatusBarPane pane)
         {
-            bool b = false;
+            bool found = false;
             pane = null;
-            StatusBarPane p = null;
+            StatusBarPane statusBarPane = null;
             // Panes are cached by name, so repeated lookups return the same wrapper and skip the
             // native search.
-            if (m_panes.TryGetValue(name, out p))
+            if (m_panes.TryGetValue(name, out statusBarPane))
             {
-                pane = p;
-                b = true;
+                pane = statusBarPane;
+                found = true;
             }
             else
             {
-                p = null;
+                statusBarPane = null;
                 // Any exception from the native lookup is swallowed and treated as "no such pane",
                 // so this method reports failure instead of throwing.
                 try
@@ -94,23 +94,23 @@ namespace torneTec.XDeskFrame.Component
                     int i = m_statusBar.StatusbarPanes2.Find(name);
                     if ((0 <= i))
                     {
-                        torneTec.XDeskFrameLib2._StatusbarPaneBase pb = m_statusBar.StatusbarPanes2.Item(i);
-                        if ((null != pb))
+                        torneTec.XDeskFrameLib2._StatusbarPaneBase paneBase = m_statusBar.StatusbarPanes2.Item(i);
+                        if ((null != paneBase))
                         {
-                            torneTec.XDeskFrameLib2._StatusbarExtendedTextPane tp = (pb as torneTec.XDeskFrameLib2._StatusbarExtendedTextPane);
-                            if ((null != tp))
+                            torneTec.XDeskFrameLib2._StatusbarExtendedTextPane textPane = (paneBase as torneTec.XDeskFrameLib2._StatusbarExtendedTextPane);
+                            if ((null != textPane))
                             {
-                                p = new StatusBarPane(tp);
+                                statusBarPane = new StatusBarPane(textPane);
                             }
                             else
                             {
                                 // Only extended text and progress panes are wrapped. Any other
                                 // pane type makes the lookup return false and is not cached, so it
                                 // is searched again next time.
-                                torneTec.XDeskFrameLib2._StatusbarExtendedProgressPane pp = (pb as torneTec.XDeskFrameLib2._StatusbarExtendedProgressPane);
-                                if ((null != pp))
+                                torneTec.XDeskFrameLib2._StatusbarExtendedProgressPane progressPane = (paneBase as torneTec.XDeskFrameLib2._StatusbarExtendedProgressPane);
+                                if ((null != progressPane))
                                 {
-                                    p = new StatusBarProgressPane(pp);
+                                    statusBarPane = new StatusBarProgressPane(progressPane);
                                 }
                             }
                         }
@@ -119,16 +119,16 @@ namespace torneTec.XDeskFrame.Component
                 catch (System.Exception)
                 {
                 }
-                if ((null != p))
+                if ((null != statusBarPane))
                 {
                     // Only successful lookups are cached, so a pane added to the native bar later
                     // can still be found by a later call.
-                    m_panes[name] = p;
-                    pane = p;
-                    b = true;
+                    m_panes[name] = statusBarPane;
+                    pane = statusBarPane;
+                    found = true;
                 }
             }
-            return b;
+            return found;
         }
         
         /// <summary>

@@ -40,11 +40,11 @@ internal sealed partial class ToolWindowSite : WindowSite, IToolWindowSite, IXFC
         [param: MarshalAs(UnmanagedType.U1)]
         set
         {
-            bool isClosed = !value;
+            bool visible = !value;
             IXFControlbarTab tab = GetControlbarTab();
             if (null != tab)
             {
-                tab.Visible = isClosed ? 1 : 0;
+                tab.Visible = visible ? 1 : 0;
                 if (!value)
                 {
                     // Shown again: the next hide or close is a change again.

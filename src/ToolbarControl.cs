@@ -229,10 +229,10 @@ namespace torneTec.XDeskFrame.Component
     /// <param name="value1">Event data to get command identifier, IsEnabled, and IsChecked.</param> 
     protected virtual void raise_UpdateCommandState(object value0, Common.FrameComponent.UpdateCommandStateEventArgs value1)
     {
-      var value = UpdateCommandState;
-      if (value != null)
+      var handler = UpdateCommandState;
+      if (handler != null)
       {
-        value(value0, value1);
+        handler(value0, value1);
       }
     }
 
