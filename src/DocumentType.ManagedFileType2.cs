@@ -67,7 +67,7 @@ namespace torneTec.XDeskFrame.Component
             OpenDocument(bstrPath, true, null);
         }
 
-        #region IManagedFile2 overrides
+        #region IManagedFileType2 overrides
 
         unsafe int IManagedFileType2.ManagesDocument(int lDocumentID)
         {
@@ -89,8 +89,7 @@ namespace torneTec.XDeskFrame.Component
 
         unsafe int IManagedFileType2.IsDocumentReadOnly(int lDocumentID)
         {
-            byte* pDocument = (byte*)GetDocumentForID(lDocumentID);
-            return pDocument[220];
+            return GetDocumentForID(lDocumentID)->m_bReadOnly;
         }
 
         #endregion

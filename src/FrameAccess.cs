@@ -298,16 +298,16 @@ namespace torneTec.XDeskFrame.Component
         /// Fixed frame command identifiers passed to the main window's ExecuteCommand and
         /// CanExecuteCommand.
         /// </summary>
-        private const int ID_FILE_OPEN = 57601;
-        private const int ID_FILE_SAVE = 32772;
-        private const int ID_FILE_SAVE_AS = 32773;
-        private const int ID_FILE_SAVE_ALL = 32775;
-        private const int ID_FILE_CLOSE = 32774;
-        private const int ID_FILE_CLOSE_ALL = 32781;
-        private const int ID_FILE_PRINT = 57607;
-        private const int ID_FILE_PRINT_PREVIEW = 57609;
-        private const int ID_FILE_PRINT_SETUP = 57606;
-        private const int ID_FILE_EXIT = 57665;
+        internal const int ID_FILE_OPEN = 57601;
+        internal const int ID_FILE_SAVE = 32772;
+        internal const int ID_FILE_SAVE_AS = 32773;
+        internal const int ID_FILE_SAVE_ALL = 32775;
+        internal const int ID_FILE_CLOSE = 32774;
+        internal const int ID_FILE_CLOSE_ALL = 32781;
+        internal const int ID_FILE_PRINT = 57607;
+        internal const int ID_FILE_PRINT_PREVIEW = 57609;
+        internal const int ID_FILE_PRINT_SETUP = 57606;
+        internal const int ID_FILE_EXIT = 57665;
 
         /// <summary>
         /// The document type identifier is itself executed as a frame command, so it must be a

@@ -18,8 +18,8 @@ internal unsafe struct DsCComponentDocTemplate
 /// <summary>
 /// A native document. It stands in for the document with its frame and view, which are not
 /// rebuilt: it begins with the view's window, so that it serves as the site's host, and carries
-/// the frame's workbook tab. The layout is explicit because IsDocumentReadOnly reads the
-/// read-only flag as byte 220.
+/// the frame's workbook tab. The layout is explicit: the native document holds its read-only
+/// flag at byte 220.
 /// </summary>
 [StructLayout(LayoutKind.Explicit, Size = 224)]
 internal unsafe struct DsCComponentDocument

@@ -38,27 +38,27 @@ namespace torneTec.XDeskFrame.Component
 
         public virtual IFrameCommand DocumentSave
         {
-            get { return GetCommand(32772); }
+            get { return GetCommand(DocumentCommands.ID_FILE_SAVE); }
         }
 
         public virtual IFrameCommand DocumentSaveAs
         {
-            get { return GetCommand(32773); }
+            get { return GetCommand(DocumentCommands.ID_FILE_SAVE_AS); }
         }
 
         public virtual IFrameCommand DocumentClose
         {
-            get { return GetCommand(32774); }
+            get { return GetCommand(DocumentCommands.ID_FILE_CLOSE); }
         }
 
         public virtual IFrameCommand DocumentPrint
         {
-            get { return GetCommand(57607); }
+            get { return GetCommand(DocumentCommands.ID_FILE_PRINT); }
         }
 
         public virtual IFrameCommand DocumentPrintPreview
         {
-            get { return GetCommand(57609); }
+            get { return GetCommand(DocumentCommands.ID_FILE_PRINT_PREVIEW); }
         }
 
         #endregion
