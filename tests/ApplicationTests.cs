@@ -41,7 +41,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job9_the_application_answers_from_the_host_and_passes_on_its_events()
+        public void The_application_answers_from_the_host_and_passes_on_its_events()
         {
             var seen = new List<string>();
             using var kernel = new Kernel(site =>
@@ -91,7 +91,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job10_the_status_bar_text_and_its_panes_found_by_name()
+        public void The_status_bar_text_and_its_panes_found_by_name()
         {
             using var kernel = new Kernel().Start();
             HostStatusbar bar = kernel.Host.MainWindow.Statusbar;
@@ -133,7 +133,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job11_ribbon_tabs_groups_and_a_backstage_window_the_host_loads()
+        public void Ribbon_tabs_groups_and_a_backstage_window_the_host_loads()
         {
             var selected = new List<int>();
             var panel = new BackstagePanel();
@@ -255,7 +255,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job12_variables_the_component_sets_are_the_hosts()
+        public void Variables_the_component_sets_are_the_hosts()
         {
             using var kernel = new Kernel().Start();
             IApplicationVariables variables = kernel.Component.Site.Application.Variables;

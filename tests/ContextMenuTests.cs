@@ -82,7 +82,7 @@ namespace ComponentKernelNET.Tests
             .Any(m => m.Parameters.OfType<ParameterListItem>().Any(p => p.Value.StartsWith(text)));
 
         [Fact]
-        public void Job16_the_started_service_gives_host_ids_and_menus_and_tells_its_sinks_of_each_menu()
+        public void The_started_service_gives_host_ids_and_menus_and_tells_its_sinks_of_each_menu()
         {
             var host = new HostApplication("XDesk", "7.1");
             IDsContextMenuService service = Module1.DsCreateContextMenuService(host);
@@ -162,7 +162,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job17_a_windows_context_menu_shows_its_items_and_runs_the_chosen_command()
+        public void A_windows_context_menu_shows_its_items_and_runs_the_chosen_command()
         {
             using var kernel = StartWithDocumentType();
             using var window = (MenuWindow)m_type.NewDocument();

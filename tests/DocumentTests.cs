@@ -67,7 +67,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job7_a_document_type_made_in_CreateUserInterface_is_registered_and_serves_the_hosts_file_callbacks()
+        public void A_document_type_made_in_CreateUserInterface_is_registered_and_serves_the_hosts_file_callbacks()
         {
             var windows = new List<DocumentWindow>();
             string path = TempFile(".drw");
@@ -260,7 +260,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job8_the_document_window_works_through_its_site_and_the_hosts_file_commands_reach_its_handlers()
+        public void The_document_window_works_through_its_site_and_the_hosts_file_commands_reach_its_handlers()
         {
             var done = new List<string>();
             DocumentWindow window = null;

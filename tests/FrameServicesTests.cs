@@ -16,7 +16,7 @@ namespace ComponentKernelNET.Tests
         private static readonly int[] s_commandIds = { 40001, 57601, 32772, 32773, 32775, 32774, 32781, 57607, 57609, 57606, 57665 };
 
         [Fact]
-        public void Job2_frame_commands_are_the_hosts_commands_and_controls_are_shown_and_hidden_by_id()
+        public void Frame_commands_are_the_hosts_commands_and_controls_are_shown_and_hidden_by_id()
         {
             using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) =>
             {
@@ -46,7 +46,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job13_document_and_application_commands_run_the_frame_commands_on_the_main_window()
+        public void Document_and_application_commands_run_the_frame_commands_on_the_main_window()
         {
             using var kernel = new Kernel();
             IDocumentCommands doc = kernel.Component.Site.Application.DocumentCommands;
@@ -118,7 +118,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job14_view_sets_show_one_facade_per_host_view_set()
+        public void View_sets_show_one_facade_per_host_view_set()
         {
             using var kernel = new Kernel();
             IViewSets sets = kernel.Component.Site.Application.ViewSets;
@@ -197,7 +197,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job15_keyboard_contexts_are_parented_to_the_hosts_keyboard_manager()
+        public void Keyboard_contexts_are_parented_to_the_hosts_keyboard_manager()
         {
             using var kernel = new Kernel();
             var context = (Keyboard.IKeyboardContext)kernel.Component.Site.CreateKeyboardContext("Drawing");
@@ -227,7 +227,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job20_a_logged_exception_goes_to_the_trace_and_as_one_info_message_to_the_message_handler()
+        public void A_logged_exception_goes_to_the_trace_and_as_one_info_message_to_the_message_handler()
         {
             using var trace = new TraceLog();
             int before = MessageHandlerFactory.CreatedHandlers.Count;

@@ -8,7 +8,7 @@ namespace ComponentKernelNET.Tests
     public class LifecycleTests
     {
         [Fact]
-        public void Job1_the_host_runs_every_stage_and_the_component_sees_each_in_order()
+        public void The_host_runs_every_stage_and_the_component_sees_each_in_order()
         {
             var seen = new List<string>();
             bool veto = false;

@@ -8,7 +8,7 @@ namespace ComponentKernelNET.Tests
     public class MessageRoutingTests
     {
         [Fact]
-        public void Job3_host_commands_and_state_queries_reach_the_components_binding()
+        public void Host_commands_and_state_queries_reach_the_components_binding()
         {
             int executed = 0;
             using var kernel = new Kernel(site =>

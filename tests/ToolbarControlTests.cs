@@ -20,7 +20,7 @@ namespace ComponentKernelNET.Tests
         private static int[] Ids(Kernel kernel) => kernel.Toolbars.InitialToolbar.Controls.Items.Select(c => c.CommandID).ToArray();
 
         [Fact]
-        public void Job4_an_edit_box_is_the_hosts_edit_control_at_the_end_of_the_initial_controls()
+        public void An_edit_box_is_the_hosts_edit_control_at_the_end_of_the_initial_controls()
         {
             IEditBox box = null;
             string text = null;
@@ -132,7 +132,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job5_a_combo_box_fills_the_hosts_list_and_reports_the_hosts_selection()
+        public void A_combo_box_fills_the_hosts_list_and_reports_the_hosts_selection()
         {
             IComboBox combo = null;
             object selected = null;
@@ -220,7 +220,7 @@ namespace ComponentKernelNET.Tests
         }
 
         [Fact]
-        public void Job6_an_opened_menu_expander_shows_the_items_its_handlers_add()
+        public void An_opened_menu_expander_shows_the_items_its_handlers_add()
         {
             int executed = 0, childExecuted = 0;
             using var kernel = new Kernel(site => site.CreateUserInterface += (s, e) =>
