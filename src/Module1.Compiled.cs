@@ -15,7 +15,7 @@ public partial class Module1
 {
     [DllImport("gdi32.dll")]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe int DeleteObject(void* p0);
+    internal static extern unsafe int DeleteObject(void* hObject);
 
     [DllImport("user32.dll")]
     internal static extern unsafe HMENU__* CreatePopupMenu();
