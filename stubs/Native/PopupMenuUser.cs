@@ -1,5 +1,5 @@
 // Stand-in for the user of Win32 popup menus: the managed side of the hooks of libwin32stub.so
-// (stubs/native/win32stub.c), which tells the next TrackPopupMenu what to pick and reads back the
+// (stubs/Native/win32stub.c), which tells the next TrackPopupMenu what to pick and reads back the
 // last menu it showed.
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -1,7 +1,7 @@
 // Stand-in for the Win32/MFC primitives that compiled code names: the opaque handle structs of the
 // Windows headers and the MFC CWnd/CMenu wrappers, reduced to the handle field they carry. They are
 // used only through pointers; the functions that act on the handles live in libwin32stub.so
-// (stubs/native/win32stub.c).
+// (stubs/Native/win32stub.c).
 
 /// <summary>Opaque window handle target (HWND).</summary>
 public struct HWND__ { public int unused; }
