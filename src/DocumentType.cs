@@ -330,52 +330,27 @@ namespace torneTec.XDeskFrame.Component
         /// </summary>
         private void Save_(string bstrID)
         {
-            int iDocumentId = 0;
-            if (!string.IsNullOrEmpty(bstrID))
-            {
-                iDocumentId = Convert.ToInt32(bstrID);
-            }
-            this.SaveDocument_(iDocumentId);
+            this.SaveDocument_(this.GetDocumentID(bstrID));
         }
 
         private void Close_(string bstrID)
         {
-            int iDocumentId = 0;
-            if (!string.IsNullOrEmpty(bstrID))
-            {
-                iDocumentId = Convert.ToInt32(bstrID);
-            }
-            this.CloseDocument_(iDocumentId);
+            this.CloseDocument_(this.GetDocumentID(bstrID));
         }
 
         private void SaveAs_(string bstrID)
         {
-            int iDocumentId = 0;
-            if (!string.IsNullOrEmpty(bstrID))
-            {
-                iDocumentId = Convert.ToInt32(bstrID);
-            }
-            this.SaveDocumentAs_(iDocumentId);
+            this.SaveDocumentAs_(this.GetDocumentID(bstrID));
         }
 
         private void Print_(string bstrID)
         {
-            int iDocumentId = 0;
-            if (!string.IsNullOrEmpty(bstrID))
-            {
-                iDocumentId = Convert.ToInt32(bstrID);
-            }
-            this.PrintDocument_(iDocumentId);
+            this.PrintDocument_(this.GetDocumentID(bstrID));
         }
 
         private void PrintPreview_(string bstrID)
         {
-            int iDocumentId = 0;
-            if (!string.IsNullOrEmpty(bstrID))
-            {
-                iDocumentId = Convert.ToInt32(bstrID);
-            }
-            this.PrintPreviewDocument_(iDocumentId);
+            this.PrintPreviewDocument_(this.GetDocumentID(bstrID));
         }
 
         /// <summary>
@@ -385,12 +360,7 @@ namespace torneTec.XDeskFrame.Component
         private void IsModified_(string bstrID, out sbyte pbModified)
         {
             pbModified = 48;
-            int iDocumentId = 0;
-            if (!string.IsNullOrEmpty(bstrID))
-            {
-                iDocumentId = Convert.ToInt32(bstrID);
-            }
-            if (this.IsDocumentModified_(iDocumentId) != 0)
+            if (this.IsDocumentModified_(this.GetDocumentID(bstrID)) != 0)
             {
                 pbModified = 49;
             }
